@@ -118,7 +118,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             // addButton
             // 
             this.addButton.Enabled = false;
-            this.addButton.ImageIndex = 0;
             this.addButton.ImageList = this.buttonImages;
             this.addButton.Location = new System.Drawing.Point(168, 57);
             this.addButton.Name = "addButton";
@@ -135,7 +134,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             // 
             // deleteButton
             // 
-            this.deleteButton.ImageIndex = 1;
             this.deleteButton.ImageList = this.buttonImages;
             this.deleteButton.Location = new System.Drawing.Point(168, 101);
             this.deleteButton.Name = "deleteButton";

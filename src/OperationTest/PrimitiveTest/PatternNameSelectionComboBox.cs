@@ -104,7 +104,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		}
 
 		private void comboBox_SelectedIndexChanged(object sender, System.EventArgs e){
-			if(!changingSelectedIndex && (parentUI != null)){
+			if(!changingSelectedIndex && (parentUI != null) && (comboBox.SelectedIndex >= 0)){
 				parentUI.ChangePattern(comboBox.SelectedItem.ToString());
 			}
 		}

@@ -190,7 +190,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
             this.panelChannels.Controls.Add(this.channelsPanel);
             this.panelChannels.Location = new System.Drawing.Point(0, 0);
             this.panelChannels.Name = "panelChannels";
-            this.panelChannels.Size = new System.Drawing.Size(136, 568);
+            this.panelChannels.Size = new System.Drawing.Size(136, 496);
             this.panelChannels.TabIndex = 0;
             // 
             // channelsPanel
@@ -462,7 +462,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
 		
         private void sequencesPanel_Click(object sender, EventArgs e) {
             if( button.Equals( MouseButtons.Left ) ) {
-                UpdateStatus();
                 insertButton.Enabled = contextMenu_InsertColumn.Enabled
                     = columnPanels.CanAddColumn;
                 deleteButton.Enabled = false;
@@ -473,6 +472,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
                 contextMenu_RepeatCount.Enabled = false;
                 contextMenu_Edit.Enabled = false;
                 clickedColumns.Clear();
+                UpdateStatus();
             }
         }
 		

@@ -77,6 +77,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                     table.Rows[i]["Time"] = wavePattern[i].Time.T;
                 }
             }
+            this.pivotDG.Invalidate();
         }
 
         private void changeLevelDisplayMode()
@@ -93,6 +94,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                     table.Rows[i]["Level"] = wavePattern[i].Level.L;
                 }
             }
+            this.pivotDG.Invalidate();
         }
         private bool selected;
 
@@ -604,7 +606,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 }
                 else
                 {
-                    this.pivotDG.CurrentRowIndex = index;
+                    if (this.pivotDG.IsHandleCreated) this.pivotDG.CurrentRowIndex = index;
                     this.pivotDG.Select(index);
                 }
 

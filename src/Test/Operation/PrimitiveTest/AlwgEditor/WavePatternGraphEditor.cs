@@ -158,6 +158,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			this.pivotPanelList = new ArrayList();
 			this.timeAxisPane = new TimeAxisPanel(patternEditorTimeAxis, scale, patternEditorTimeAxis.TimeLabel, patternEditorTimeAxis.MinTextBox, patternEditorTimeAxis.MaxTextBox);
 			this.levelAxisPane = new LevelAxisPanel(patternEditorLevelAxis, scale, patternEditorLevelAxis.LevelLabel, patternEditorLevelAxis.MinTextBox, patternEditorLevelAxis.MaxTextBox);
+			this.graphPane.Resize += new EventHandler(this.graphPane_Resize);
 			this.enableRefresh = true;
 			
 			this.wavePattern = wp;
@@ -747,6 +748,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void wavePatternGraphEditor_Resize(object sender, System.EventArgs e) {
 			this.graphicalEditorPane.Size = new Size(this.Width,(this.Height/7*6));
+			this.graphPane_Resize(sender, e);
+		}
+
+		private void graphPane_Resize(object sender, System.EventArgs e) {
 			this.timeAxisPane.Location = new Point(this.patternEditorLevelAxis.Width,this.graphPane.Height);
 			this.timeAxisPane.Size = new Size(this.graphPane.Width,this.Height-this.graphicalEditorPane.Height);
 			this.horizontalCursor.Width = this.graphPane.Width;

@@ -8,6 +8,7 @@ using System.Resources ;
 using System.Globalization;
 using System.Threading;
 using Agilent.B1500.DataModels ;
+using Agilent.B1500.GuiModels;
 using Agilent.B1500.Nls;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 
@@ -1780,7 +1781,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		{
 			IDataObject iData = Clipboard.GetDataObject();
 			
-			if(iData.GetDataPresent(DataFormats.Text))
+			if(iData != null && iData.GetDataPresent(DataFormats.Text))
 			{
 				this.menuItem_ClipboardPaste.Enabled = true;
 			}
@@ -1794,7 +1795,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		{
 			IDataObject iData = Clipboard.GetDataObject();
 			
-			if(iData.GetDataPresent(DataFormats.Text))
+			if(iData != null && iData.GetDataPresent(DataFormats.Text))
 			{
 				this.contextMenu_ClipboardPaste.Enabled = true;
 			}

@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Agilent.B1500.Test.Methods.ServiceInterface;
+using Xunit;
+
+namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
+{
+    /// <summary>
+    /// The start's wiring and the file requests it serves, through the editor's own menus and dialogs.
+    /// </summary>
+    public class ProgramTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "alwg-tests-" + Guid.NewGuid().ToString("N"));
+
+        public ProgramTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private static void ClickMenu(AlwgEditorForm form, string name)
+        {
+            MenuItem item = (MenuItem)typeof(AlwgEditorForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            item.PerformClick();
+        }
+
+        /// <summary>Answers a file dialog by typing the path into its File name box and pressing its OK button; other modal windows get otherResult.</summary>
+        private static ModalAnswerer ChooseFile(string path, DialogResult otherResult = DialogResult.OK)
+        {
+            return new ModalAnswerer(form =>
+            {
+                if (!(form.AcceptButton is Button accept) || ModalAnswerer.MessageOf(form) != null)
+                    return otherResult;
+                foreach (Control control in form.Controls)
+                {
+                    if (control.GetType() == typeof(ComboBox) && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
+                        control.Text = path;
+                }
+                // clicked after this tick returns, so that the answerer can answer what the click opens
+                form.BeginInvoke((Action)accept.PerformClick);
+                return DialogResult.None;
+            });
+        }
+
+        private static IAlwgPattern AddPattern(IAlwgData data, string name, params double[] timesAndVoltages)
+        {
+            IAlwgPattern pattern = data.PatternList.CreatePattern(name);
+            IAlwgTimeAndVoltagePivotList shape = (IAlwgTimeAndVoltagePivotList)pattern.Shape;
+            for (int i = 0; i < timesAndVoltages.Length; i += 2)
+                shape.Add(timesAndVoltages[i], timesAndVoltages[i + 1], i != 2);
+            data.PatternList.Add(pattern);
+            return pattern;
+        }
+
+        private static string Pivots(IAlwgPattern pattern)
+        {
+            IAlwgTimeAndVoltagePivotList shape = (IAlwgTimeAndVoltagePivotList)pattern.Shape;
+            string text = "";
+            for (int i = 0; i < shape.Count; i++)
+                text += shape[i].Time + "/" + shape[i].Voltage + "/" + shape[i].PulseSwitch + " ";
+            return text;
+        }
+
+        [Fact]
+        public void ColumnInsertedThroughSequenceEditorAppearsInTheData()
+        {
+            IAlwgData data = Program.CreateData();
+            using (AlwgEditorForm form = Program.CreateEditor(data))
+            {
+                Assert.Equal(new[] { "PG11", "PG12" }, new[] { data.PatternSequenceList[0].Channel.Name, data.PatternSequenceList[1].Channel.Name });
+                form.EditorUI.SequenceEditUI.InsertColumn();
+                Assert.Equal(1, data.PatternSequenceList.SequenceLength);
+                Assert.Equal(1, form.EditorUI.SequenceEditUI.NumberOfColumns);
+            }
+        }
+
+        [Fact]
+        public void ExportedPatternImportsIntoAFreshStartAndAsksBeforeOverwriting()
+        {
+            string file = Path.Combine(folder, "ramp.xap");
+            IAlwgData source = Program.CreateData();
+            AddPattern(source, "ramp", 0, 0, 1e-6, 2.5, 3.25e-6, -1.5);
+            using (AlwgEditorForm form = Program.CreateEditor(source))
+            using (ChooseFile(file))
+            {
+                form.Show();
+                form.EditorUI.PatternEditUI.PatternListView.Items[0].Selected = true;
+                ClickMenu(form, "menuItem_File_ExportPattern");
+            }
+            Assert.True(File.Exists(file));
+
+            IAlwgData target = Program.CreateData();
+            using (AlwgEditorForm form = Program.CreateEditor(target))
+            {
+                using (ChooseFile(file))
+                    ClickMenu(form, "menuItem_File_ImportPatterns");
+                Assert.Equal(1, target.PatternList.Count);
+                IAlwgPattern imported = target.PatternList["ramp"];
+                Assert.Equal(Pivots(source.PatternList["ramp"]), Pivots(imported));
+
+                // the name exists now: Cancel keeps the pattern, OK replaces its pivots in place
+                ((IAlwgTimeAndVoltagePivotList)imported.Shape).Clear();
+                using (ModalAnswerer answerer = ChooseFile(file, DialogResult.Cancel))
+                {
+                    ClickMenu(form, "menuItem_File_ImportPatterns");
+                    Assert.Single(answerer.Messages);
+                }
+                Assert.Equal(0, ((IAlwgTimeAndVoltagePivotList)imported.Shape).Count);
+                using (ChooseFile(file, DialogResult.OK))
+                    ClickMenu(form, "menuItem_File_ImportPatterns");
+                Assert.Equal(1, target.PatternList.Count);
+                Assert.Same(imported, target.PatternList["ramp"]);
+                Assert.Equal(Pivots(source.PatternList["ramp"]), Pivots(imported));
+            }
+        }
+
+        [Fact]
+        public void ExportedALWaveformImportsIntoAFreshStart()
+        {
+            string file = Path.Combine(folder, "wave.xad");
+            IAlwgData source = Program.CreateData();
+            IAlwgPattern a = AddPattern(source, "a", 0, 0, 1e-6, 1);
+            IAlwgPattern b = AddPattern(source, "b", 0, 2, 2e-6, -2, 4e-6, 0);
+            IAlwgPatternSequenceList sequences = source.PatternSequenceList;
+            sequences.AddColumn(3);
+            sequences[0][0] = a; sequences[0][1] = b; sequences[0][2] = a;
+            sequences[1][1] = a; sequences[1][2] = b;
+            sequences.RepetitionList[0] = 3; sequences.RepetitionList[2] = 1000;
+            using (AlwgEditorForm form = Program.CreateEditor(source))
+            using (ChooseFile(file))
+                ClickMenu(form, "menuItem_File_ExportALWaveform");
+
+            IAlwgData target = Program.CreateData();
+            using (AlwgEditorForm form = Program.CreateEditor(target))
+            {
+                using (ChooseFile(file))
+                    ClickMenu(form, "menuItem_File_ImportALWaveform");
+                Assert.Equal(3, form.EditorUI.SequenceEditUI.NumberOfColumns);
+            }
+            Assert.Equal(2, target.PatternList.Count);
+            Assert.Equal(Pivots(b), Pivots(target.PatternList["b"]));
+            IAlwgPatternSequenceList imported = target.PatternSequenceList;
+            Assert.Equal(3, imported.SequenceLength);
+            Assert.Equal(new[] { "a", "b", "a", "", "a", "b" },
+                new[] { imported[0][0].Name, imported[0][1].Name, imported[0][2].Name, imported[1][0].Name, imported[1][1].Name, imported[1][2].Name });
+            Assert.Same(target.PatternList["a"], imported[0][0]);
+            Assert.Same(imported.DefaultPattern, imported[1][0]);
+            Assert.Equal(new[] { 3, 1, 1000 }, new[] { imported.RepetitionList[0], imported.RepetitionList[1], imported.RepetitionList[2] });
+        }
+
+        [Fact]
+        public void ImportingATextFileThatIsNotXmlShowsAnErrorAndChangesNothing()
+        {
+            string file = Path.Combine(folder, "notes.xad");
+            File.WriteAllText(file, "these are not waveforms");
+            IAlwgData data = Program.CreateData();
+            AddPattern(data, "keep", 0, 0, 1e-6, 1);
+            data.PatternSequenceList.AddColumn(2);
+            using (AlwgEditorForm form = Program.CreateEditor(data))
+            using (ModalAnswerer answerer = ChooseFile(file))
+            {
+                ClickMenu(form, "menuItem_File_ImportALWaveform");
+                Assert.Single(answerer.Messages);
+            }
+            Assert.Equal(1, data.PatternList.Count);
+            Assert.Equal("keep", data.PatternList[0].Name);
+            Assert.Equal(2, data.PatternSequenceList.SequenceLength);
+        }
+    }
+}
