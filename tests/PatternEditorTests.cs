@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Xunit;
+using static Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests.PrivateMembers;
 
 namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
 {
@@ -60,11 +61,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             list.redoEnable += () => events.Add("redo on");
             list.redoDisable += () => events.Add("redo off");
             return list;
-        }
-
-        private static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
 
         private static void Raise(Control c, string method, EventArgs e)

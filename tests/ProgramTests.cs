@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Xunit;
+using static Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests.PrivateMembers;
 
 namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
 {
@@ -26,8 +27,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
 
         private static void ClickMenu(AlwgEditorForm form, string name)
         {
-            MenuItem item = (MenuItem)typeof(AlwgEditorForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-            item.PerformClick();
+            Field<MenuItem>(form, name).PerformClick();
         }
 
         /// <summary>Answers a file dialog by typing the path into its File name box and pressing its OK button; other modal windows get otherResult.</summary>

@@ -7,6 +7,7 @@ using System.Resources;
 using System.Windows.Forms;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Xunit;
+using static Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests.PrivateMembers;
 
 namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
 {
@@ -71,11 +72,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                 }
             }
             throw new ArgumentException(text);
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         /// <summary>Raises a control's own key event, as a key typed into it would.</summary>

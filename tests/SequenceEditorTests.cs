@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Xunit;
+using static Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests.PrivateMembers;
 
 namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
 {
@@ -89,17 +90,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             {
                 Form.Dispose();
             }
-        }
-
-        private static T Field<T>(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (f != null)
-                    return (T)f.GetValue(target);
-            }
-            throw new MissingFieldException(name);
         }
 
         private static void Raise(Control control, string method)
