@@ -4,6 +4,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
 
+using Agilent.B1500.GuiModels;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 #endregion
 
@@ -33,33 +34,54 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		}
 
 		/// <summary>
-		/// Opens the editor form on the data and joins its parts.
+		/// Opens the editor form on the data and joins its parts. A file request that fails shows
+		/// its message and keeps its file dialog open for another choice.
 		/// </summary>
 		public static AlwgEditorForm CreateEditor(IAlwgData data)
 		{
 			AlwgEditorForm form = new AlwgEditorForm(null);
+			IMessenger messenger = new MessageDialog();
 			IAlwgDataProxy proxy = new IAlwgDataProxy(data);
 			form.EditorUI.PatternEditUI.Initialize(proxy.PatternList);
+			form.EditorUI.PatternEditUI.SetMessenger(messenger);
 			SequenceEditController controller = new SequenceEditController(proxy, form.EditorUI.SequenceEditUI, form.EditorUI.PatternEditUI);
+			controller.SetMessenger(messenger);
 			form.EditorUI.SynchronizeRequested += delegate { controller.Synchronize(); };
 
 			form.ExportAlwgPatternRequested += delegate(object sender, Agilent.B1500.GuiModels.Applications.FileOp.EventArgs e)
 			{
-				ExportPattern(form.GetSelectedPatternForExport(), e.FileName);
+				Serve(messenger, e, delegate { ExportPattern(form.GetSelectedPatternForExport(), e.FileName); });
 			};
 			form.ImportAlwgPatternRequested += delegate(object sender, Agilent.B1500.GuiModels.Applications.FileOp.EventArgs e)
 			{
-				ImportPatterns(form, e.FileNames);
+				Serve(messenger, e, delegate { ImportPatterns(form, e.FileNames); });
 			};
 			form.ExportAlwgDataRequested += delegate(object sender, Agilent.B1500.GuiModels.Applications.FileOp.EventArgs e)
 			{
-				ExportData(form.GetData(), e.FileName);
+				Serve(messenger, e, delegate { ExportData(form.GetData(), e.FileName); });
 			};
 			form.ImportAlwgDataRequested += delegate(object sender, Agilent.B1500.GuiModels.Applications.FileOp.EventArgs e)
 			{
 				ImportData(form.GetData(), e.FileName);
 			};
 			return form;
+		}
+
+		/// <summary>
+		/// Runs a request of a file dialog; what it throws is shown by the messenger, and the
+		/// request is cancelled, so that the dialog stays open.
+		/// </summary>
+		private static void Serve(IMessenger messenger, Agilent.B1500.GuiModels.Applications.FileOp.EventArgs e, MethodInvoker request)
+		{
+			try
+			{
+				request();
+			}
+			catch (Exception exception)
+			{
+				messenger.Notify(exception);
+				e.Cancel = true;
+			}
 		}
 		#endregion
 

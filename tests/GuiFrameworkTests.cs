@@ -16,16 +16,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
     /// </summary>
     public class GuiFrameworkTests
     {
-        private sealed class Messages : IMessenger
-        {
-            public readonly List<string> Texts = new List<string>();
-
-            public void Notify(Exception exception)
-            {
-                Texts.Add(exception.Message);
-            }
-        }
-
         /// <summary>Types text into the field's box and leaves it for another control, as a user does.</summary>
         private static void TypeAndLeave(Control field, string text, Control next)
         {
@@ -79,24 +69,28 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
         }
 
         [Fact]
-        public void LettersTypedIntoAColumnsField_AreRefused_TheCountShownAgain_AndTheMessengerTold()
+        public void LettersTypedAsARepeatCount_AreRefused_AndTheMessageShown_InTheColumnsFieldAndTheRepeatCountDialog()
         {
             IAlwgData data = Program.CreateData();
             using (AlwgEditorForm form = EditorWithAColumn(data))
-            using (ModalAnswerer boxes = new ModalAnswerer(DialogResult.OK))
+            using (ModalAnswerer answerer = new ModalAnswerer(dialog =>
+            {
+                if (dialog is RepeatCountDialog)
+                    TypeAndLeave(((RepeatCountDialog)dialog).Field, "xyz", Field<Button>(dialog, "acceptButton"));
+                return DialogResult.OK;
+            }))
             {
                 RepeatCountTextField field = CountField(form);
                 TypeAndLeave(field, "abc", Insert(form));
                 Assert.Equal(1, data.PatternSequenceList.RepetitionList[0]);
                 Assert.Equal("1", field.Text);
-                Assert.Empty(boxes.Messages);
+                Assert.Contains("abc", Assert.Single(answerer.Messages));
 
-                Messages messages = new Messages();
-                form.EditorUI.SequenceEditUI.SetMessenger(messages);
-                TypeAndLeave(field, "3x", Insert(form));
+                form.EditorUI.SequenceEditUI.ColumnClicked(true, 0);
+                form.EditorUI.SequenceEditUI.RepeatCount();
                 Assert.Equal(1, data.PatternSequenceList.RepetitionList[0]);
-                Assert.Equal("1", field.Text);
-                Assert.Contains("3x", Assert.Single(messages.Texts));
+                Assert.Contains("xyz", answerer.Messages.Last());
+                Assert.Equal(2, answerer.Messages.Count);
             }
         }
 

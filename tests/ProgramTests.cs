@@ -30,20 +30,31 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             Field<MenuItem>(form, name).PerformClick();
         }
 
+        private static bool IsFileDialog(Form form)
+        {
+            return form.AcceptButton is Button && ModalAnswerer.MessageOf(form) == null;
+        }
+
+        /// <summary>Types the path into a file dialog's File name box; returns its OK button.</summary>
+        private static Button TypePath(Form form, string path)
+        {
+            foreach (Control control in form.Controls)
+            {
+                if (control.GetType() == typeof(ComboBox) && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
+                    control.Text = path;
+            }
+            return (Button)form.AcceptButton;
+        }
+
         /// <summary>Answers a file dialog by typing the path into its File name box and pressing its OK button; other modal windows get otherResult.</summary>
         private static ModalAnswerer ChooseFile(string path, DialogResult otherResult = DialogResult.OK)
         {
             return new ModalAnswerer(form =>
             {
-                if (!(form.AcceptButton is Button accept) || ModalAnswerer.MessageOf(form) != null)
+                if (!IsFileDialog(form))
                     return otherResult;
-                foreach (Control control in form.Controls)
-                {
-                    if (control.GetType() == typeof(ComboBox) && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
-                        control.Text = path;
-                }
                 // clicked after this tick returns, so that the answerer can answer what the click opens
-                form.BeginInvoke((Action)accept.PerformClick);
+                form.BeginInvoke((Action)TypePath(form, path).PerformClick);
                 return DialogResult.None;
             });
         }
@@ -152,6 +163,48 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             Assert.Same(target.PatternList["a"], imported[0][0]);
             Assert.Same(imported.DefaultPattern, imported[1][0]);
             Assert.Equal(new[] { 3, 1, 1000 }, new[] { imported.RepetitionList[0], imported.RepetitionList[1], imported.RepetitionList[2] });
+        }
+
+        [Fact]
+        public void ImportingPatternsFromAFileThatIsNotXml_ShowsTheErrorWithTheDialogStillOpen_AndChangesNothing()
+        {
+            string bad = Path.Combine(folder, "notes.xap");
+            File.WriteAllText(bad, "these are not patterns");
+            string good = Path.Combine(folder, "ramp.xap");
+            File.WriteAllText(good, "<AlwgPattern Name=\"ramp\"><Pivot Time=\"0\" Voltage=\"0\" PulseSwitch=\"true\" /></AlwgPattern>");
+            IAlwgData data = Program.CreateData();
+            AddPattern(data, "keep", 0, 0, 1e-6, 1);
+            using (AlwgEditorForm form = Program.CreateEditor(data))
+            {
+                bool openAfterOk = false;
+                using (ModalAnswerer answerer = new ModalAnswerer(dialog =>
+                {
+                    if (!IsFileDialog(dialog))
+                        return DialogResult.OK;
+                    try
+                    {
+                        TypePath(dialog, bad).PerformClick();
+                        openAfterOk = dialog.Visible;
+                    }
+                    catch (System.Xml.XmlException)
+                    {
+                        // left unanswered by the start, the error escapes the dialog, which is then closed below
+                    }
+                    return DialogResult.Cancel;
+                }))
+                {
+                    ClickMenu(form, "menuItem_File_ImportPatterns");
+                    Assert.Contains("root level", Assert.Single(answerer.Messages));
+                }
+                Assert.True(openAfterOk);
+                Assert.Equal("keep", data.PatternList[0].Name);
+                Assert.Equal(1, data.PatternList.Count);
+
+                // the dialog was left in order: the next import opens it and reads a good file
+                using (ChooseFile(good))
+                    ClickMenu(form, "menuItem_File_ImportPatterns");
+                Assert.Equal(2, data.PatternList.Count);
+            }
         }
 
         [Fact]
