@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Xunit;
+using static Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests.PrivateMembers;
 
 namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
 {
@@ -174,6 +176,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
         [Theory]
         [InlineData("B")]       // the other pattern's name
         [InlineData("x?y")]     // not a valid name
+        [InlineData("\n")]      // an empty name ended by Return, as Mono's edit box hands it on
         public void RenamingToATakenOrInvalidNameIsRefused(string label)
         {
             using (AlwgEditorForm form = Open(out IAlwgData data, 1, "A", "B"))
@@ -186,6 +189,41 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                 Assert.Equal(new[] { "A", "B" }, Names(data.PatternList));
                 Assert.Equal(new[] { "A", "B" }, Texts(form.EditorUI.PatternEditUI.PatternListView));
                 Assert.Equal(new[] { "", "A", "B" }, Items(Cell(form, 0, 0)));
+            }
+        }
+
+        [Fact]
+        public void TheRightClickedPatternIsTheOneEditedOrRenamed_UnderTheNameTypedBeforeReturn()
+        {
+            using (AlwgEditorForm form = Open(out IAlwgData data, 1, "A", "B"))
+            {
+                PatternEditUI patterns = form.EditorUI.PatternEditUI;
+                ListView list = patterns.PatternListView;
+                // as Mono's ListView leaves a right-click on B: B selected, the focus still on A
+                list.Items[1].Selected = true;
+                list.FocusedItem = list.Items[0];
+                Rectangle b = list.Items[1].Bounds;
+                Cursor.Position = list.PointToScreen(new Point(b.X + b.Width / 2, b.Y + b.Height / 2));
+                typeof(ContextMenu).GetMethod("OnPopup", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(list.ContextMenu, new object[] { EventArgs.Empty });
+
+                string edited = null;
+                using (new ModalAnswerer(dialog =>
+                {
+                    if (dialog is WavePatternEditorForm editor)
+                        edited = editor[0].Wp.Name;
+                    return ModalAnswerer.MessageOf(dialog) != null ? DialogResult.No : DialogResult.Cancel;
+                }))
+                    Field<MenuItem>(patterns, "menuItem_Edit").PerformClick();
+                Assert.Equal("B", edited);
+
+                // Mono's edit box ends the name with the Return that ended the edit
+                LabelEditEventArgs e = new LabelEditEventArgs(1, "Ramp\n");
+                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { e });
+                Assert.True(e.CancelEdit);
+                Assert.Equal(new[] { "A", "Ramp" }, Names(data.PatternList));
+                Assert.Equal(new[] { "A", "Ramp" }, Texts(list));
+                Assert.Equal(new[] { "", "A", "Ramp" }, Items(Cell(form, 0, 0)));
             }
         }
 

@@ -419,6 +419,70 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                 Assert.Equal("0:0 0.0002:0 0.001:0", Shape(data.PatternList["Q2"]));
             }
         }
+
+        [Fact]
+        public void EnteringTheTablesEmptyRowAppendsOnePivotAndItsRow_AndLeavingItAddsNoOther()
+        {
+            IAlwgData data = Program.CreateData();
+            using (AlwgEditorForm editor = Program.CreateEditor(data))
+            {
+                editor.Show();
+                Application.DoEvents();
+                Run(() => editor.EditorUI.PatternEditUI.NewPattern(), f =>
+                {
+                    WavePatternTableEditor te = f[0].Wpe.Te;
+                    DataGrid grid = Field<DataGrid>(te, "pivotDG");
+                    grid.CurrentCell = new DataGridCell(2, 1);
+                    Assert.Equal(3, f[0].Wp.Count);
+                    // Mono's grid opened a row of its own on entering; a click on the new row must not commit it
+                    try
+                    {
+                        grid.CurrentCell = new DataGridCell(2, 2);
+                    }
+                    catch
+                    {
+                        // drop the grid's row, or closing the editor would commit it again and never end
+                        ((CurrencyManager)grid.BindingContext[grid.DataSource, grid.DataMember]).CancelCurrentEdit();
+                        throw;
+                    }
+                    grid.CurrentCell = new DataGridCell(0, 1);
+                    Assert.Equal(Shape(f[0].Wp), Table(te));
+                }, "P1");
+                Assert.Equal(3, data.PatternList["P1"].Shape.Count);
+            }
+        }
+
+        [Fact]
+        public void WithPG11Hidden_TheReferencePointIsPG12sPivot()
+        {
+            IAlwgData data = Program.CreateData();
+            IAlwgPatternSequenceList cells = data.PatternSequenceList;
+            cells.AddColumn(1);
+            foreach (int row in new[] { 0, 1 })
+            {
+                IAlwgPattern pattern = data.PatternList.CreatePattern(row == 0 ? "A" : "B");
+                IAlwgTimeAndVoltagePivotList shape = (IAlwgTimeAndVoltagePivotList)pattern.Shape;
+                shape.Add(0, 0, true);
+                shape.Add((row + 1) * 1e-6, 1, true);
+                shape.Add(5e-6, 0, true);
+                data.PatternList.Add(pattern);
+                cells[row][0] = pattern;
+            }
+            using (AlwgEditorForm editor = Program.CreateEditor(data))
+            {
+                editor.Show();
+                Application.DoEvents();
+                Run(() => editor.EditorUI.SequenceEditUI.EditColumn(0), f =>
+                {
+                    // Display > Channel with PG12 alone, then Ref Pt 1
+                    f.rebuildWavePatternEditorForm(new System.Collections.ArrayList { f[1].Pa });
+                    Field<ComboBox>(Field<SetRefPoint>(f, "rfp"), "refPointNoComboBox").SelectedIndex = 1;
+                    RefPoint reference = f[1].Wpe.Ge.RefP;
+                    Assert.True(reference.IsRefWavePattern);
+                    Assert.Equal(2e-6, reference.P.Time.T, 12);
+                });
+            }
+        }
         #endregion
     }
 }

@@ -361,7 +361,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			int tmp = refPointNoComboBox.SelectedIndex;
 			if( referencePointChanged != null)
 			{
-				this.referencePointChanged(this.channelComboBox.SelectedIndex, tmp );
+				this.referencePointChanged(wavePatternInfoArray.IndexOf(wpg), tmp );
 			}
             
 			refreshDeltaTextBox();

@@ -639,6 +639,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 workPivot.Level.L = 0.0;
                 workPivot = wavePattern.addAndCheckPivot(workPivot);
                 table.Rows.Add(new object[] { this.pivotDG.CurrentCell.RowNumber, getTime(wavePattern.Count - 1), getLevel(wavePattern.Count - 1),getSwitch(wavePattern.Count - 1) });
+                if (table.DefaultView.Count > table.Rows.Count) table.DefaultView[table.Rows.Count].CancelEdit(); // Mono's grid opens its new row on entering it
             }
             else
             {

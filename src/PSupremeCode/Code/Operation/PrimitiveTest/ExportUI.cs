@@ -131,6 +131,17 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void contextMenu_Popup(object sender, System.EventArgs e)
 		{
+			// Windows selects and focuses the right-clicked item; Mono's ListView may leave both where they were.
+			Point point = patternListView.PointToClient(Control.MousePosition);
+			ListViewItem clicked = patternListView.GetItemAt(point.X, point.Y);
+			if(clicked != null && !clicked.Selected)
+			{
+				patternListView.SelectedItems.Clear();
+				clicked.Selected = true;
+			}
+			if(clicked != null)
+				clicked.Focused = true;
+
 			if(patternListView.SelectedItems.Count == 0)
 			{
 				// Selection hasn't been choosen
@@ -333,7 +344,11 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		}
 		public void RenamePattern()
 		{
-			patternListView.FocusedItem.BeginEdit();
+			// Mono may still be ending an earlier label edit beneath the menu, and would then drop this one.
+			ListViewItem item = patternListView.FocusedItem;
+			EventHandler begin = null;
+			begin = delegate { Application.Idle -= begin; item.BeginEdit(); };
+			Application.Idle += begin;
 		}
 
 		private void menuItem_NewPattern_Click(object sender, System.EventArgs e)
@@ -454,6 +469,17 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		private void patternListView_AfterLabelEdit(object sender, System.Windows.Forms.LabelEditEventArgs e)
 		{
 			char[] invalidFileChars = Path.GetInvalidFileNameChars();
+
+			// Mono's edit box keeps the Return that ends the edit: take the name as typed.
+			if(e.Label != null && e.Label.IndexOf('\n') > -1)
+			{
+				LabelEditEventArgs typed = new LabelEditEventArgs(e.Item, e.Label.Replace("\n", ""));
+				patternListView_AfterLabelEdit(sender, typed);
+				if(!typed.CancelEdit)
+					patternListView.Items[e.Item].Text = typed.Label;
+				e.CancelEdit = true;
+				return;
+			}
 
 			if(e.Label != null) 
 			{
