@@ -87,12 +87,19 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             list.FocusedItem = list.Items[indices[0]];
         }
 
+        /// <summary>Raises the list's AfterLabelEdit for the item, with the label its edit box hands on.</summary>
+        private static LabelEditEventArgs AfterLabelEdit(ListView list, int index, string label)
+        {
+            LabelEditEventArgs e = new LabelEditEventArgs(index, label);
+            typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { e });
+            return e;
+        }
+
         /// <summary>Ends a label edit of the pattern list as the ListView does: AfterLabelEdit, then the new text unless cancelled.</summary>
         private static void EditLabel(ListView list, int index, string label)
         {
             list.FocusedItem = list.Items[index];
-            LabelEditEventArgs e = new LabelEditEventArgs(index, label);
-            typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { e });
+            LabelEditEventArgs e = AfterLabelEdit(list, index, label);
             if (!e.CancelEdit)
                 list.Items[index].Text = label;
         }
@@ -218,9 +225,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                 Assert.Equal("B", edited);
 
                 // Mono's edit box ends the name with the Return that ended the edit
-                LabelEditEventArgs e = new LabelEditEventArgs(1, "Ramp\n");
-                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { e });
-                Assert.True(e.CancelEdit);
+                Assert.True(AfterLabelEdit(list, 1, "Ramp\n").CancelEdit);
                 Assert.Equal(new[] { "A", "Ramp" }, Names(data.PatternList));
                 Assert.Equal(new[] { "A", "Ramp" }, Texts(list));
                 Assert.Equal(new[] { "", "A", "Ramp" }, Items(Cell(form, 0, 0)));
