@@ -138,27 +138,32 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		}
 
 		/// <summary>
-		/// Reads every file before any pattern changes, then adds each pattern; a pattern whose
-		/// name exists replaces that pattern's pivots when the user confirms, else it is skipped.
+		/// Reads every file and converts its pivots before any pattern changes, then adds each
+		/// pattern; a pattern whose name exists replaces that pattern's pivots when the user
+		/// confirms, else it is skipped.
 		/// </summary>
 		private static void ImportPatterns(AlwgEditorForm form, string[] fileNames)
 		{
-			ArrayList elements = new ArrayList();
+			IAlwgPatternList patternList = form.GetPatternList();
+			ArrayList patterns = new ArrayList();
 			foreach (string fileName in fileNames)
 			{
-				elements.Add(LoadRoot(fileName, "AlwgPattern"));
+				patterns.Add(ReadPattern(patternList, LoadRoot(fileName, "AlwgPattern")));
 			}
-			IAlwgPatternList patternList = form.GetPatternList();
-			foreach (XmlElement element in elements)
+			foreach (IAlwgPattern pattern in patterns)
 			{
-				string name = element.GetAttribute("Name");
-				if (patternList.IndexOf(name) < 0)
+				if (patternList.IndexOf(pattern.Name) < 0)
 				{
-					patternList.Add(ReadPattern(patternList, element));
+					patternList.Add(pattern);
 				}
-				else if (form.ConfirmOverwritePattern(name))
+				else if (form.ConfirmOverwritePattern(pattern.Name))
 				{
-					CopyPivots(element, (IAlwgTimeAndVoltagePivotList)patternList[name].Shape);
+					IAlwgTimeAndVoltagePivotList shape = (IAlwgTimeAndVoltagePivotList)patternList[pattern.Name].Shape;
+					shape.Clear();
+					for (int i = 0; i < pattern.Shape.Count; i++)
+					{
+						shape.Add(pattern.Shape[i].Time, pattern.Shape[i].Voltage, pattern.Shape[i].PulseSwitch);
+					}
 				}
 			}
 		}

@@ -166,39 +166,45 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
         }
 
         [Fact]
-        public void ImportingPatternsFromAFileThatIsNotXml_ShowsTheErrorWithTheDialogStillOpen_AndChangesNothing()
+        public void ImportingPatternsFromABadFile_ShowsTheErrorWithTheDialogStillOpen_AndChangesNothing()
         {
-            string bad = Path.Combine(folder, "notes.xap");
-            File.WriteAllText(bad, "these are not patterns");
+            string notXml = Path.Combine(folder, "notes.xap");
+            File.WriteAllText(notXml, "these are not patterns");
+            // an existing name whose second pivot is no number: its overwrite is confirmed, then the value fails
+            string badValue = Path.Combine(folder, "keep.xap");
+            File.WriteAllText(badValue, "<AlwgPattern Name=\"keep\"><Pivot Time=\"0\" Voltage=\"0\" PulseSwitch=\"true\" /><Pivot Time=\"1e-6\" Voltage=\"abc\" PulseSwitch=\"true\" /></AlwgPattern>");
             string good = Path.Combine(folder, "ramp.xap");
             File.WriteAllText(good, "<AlwgPattern Name=\"ramp\"><Pivot Time=\"0\" Voltage=\"0\" PulseSwitch=\"true\" /></AlwgPattern>");
             IAlwgData data = Program.CreateData();
-            AddPattern(data, "keep", 0, 0, 1e-6, 1);
+            string pivots = Pivots(AddPattern(data, "keep", 0, 0, 1e-6, 1));
             using (AlwgEditorForm form = Program.CreateEditor(data))
             {
-                bool openAfterOk = false;
-                using (ModalAnswerer answerer = new ModalAnswerer(dialog =>
+                foreach ((string bad, string error) in new[] { (notXml, "root level"), (badValue, "format") })
                 {
-                    if (!IsFileDialog(dialog))
-                        return DialogResult.OK;
-                    try
+                    bool openAfterOk = false;
+                    using (ModalAnswerer answerer = new ModalAnswerer(dialog =>
                     {
-                        TypePath(dialog, bad).PerformClick();
-                        openAfterOk = dialog.Visible;
-                    }
-                    catch (System.Xml.XmlException)
+                        if (!IsFileDialog(dialog))
+                            return DialogResult.OK;
+                        try
+                        {
+                            TypePath(dialog, bad).PerformClick();
+                            openAfterOk = dialog.Visible;
+                        }
+                        catch (System.Xml.XmlException)
+                        {
+                            // left unanswered by the start, the error escapes the dialog, which is then closed below
+                        }
+                        return DialogResult.Cancel;
+                    }))
                     {
-                        // left unanswered by the start, the error escapes the dialog, which is then closed below
+                        ClickMenu(form, "menuItem_File_ImportPatterns");
+                        Assert.Contains(error, answerer.Messages[answerer.Messages.Count - 1]);
                     }
-                    return DialogResult.Cancel;
-                }))
-                {
-                    ClickMenu(form, "menuItem_File_ImportPatterns");
-                    Assert.Contains("root level", Assert.Single(answerer.Messages));
+                    Assert.True(openAfterOk);
+                    Assert.Equal(1, data.PatternList.Count);
+                    Assert.Equal(pivots, Pivots(data.PatternList["keep"]));
                 }
-                Assert.True(openAfterOk);
-                Assert.Equal("keep", data.PatternList[0].Name);
-                Assert.Equal(1, data.PatternList.Count);
 
                 // the dialog was left in order: the next import opens it and reads a good file
                 using (ChooseFile(good))
