@@ -118,7 +118,6 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private static void CopyPivots(XmlElement element, IAlwgTimeAndVoltagePivotList shape)
 		{
-			shape.Clear();
 			foreach (XmlElement pivot in element.SelectNodes("Pivot"))
 			{
 				shape.Add(XmlConvert.ToDouble(pivot.GetAttribute("Time")), XmlConvert.ToDouble(pivot.GetAttribute("Voltage")), XmlConvert.ToBoolean(pivot.GetAttribute("PulseSwitch")));
