@@ -201,16 +201,27 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		}
 
 		/// <summary>
-		/// Reads the whole file first; then replaces the patterns, rebuilds the columns and their
-		/// repeat counts, and fills each channel's row from the file's row of the same channel.
+		/// Reads the whole file first, and checks that each cell names one of its patterns; then
+		/// replaces the patterns, rebuilds the columns and their repeat counts, and fills each
+		/// channel's row from the file's row of the same channel.
 		/// </summary>
 		private static void ImportData(IAlwgData data, string fileName)
 		{
 			XmlElement root = LoadRoot(fileName, "AlwgData");
 			ArrayList patterns = new ArrayList();
+			ArrayList names = new ArrayList();
+			names.Add("");
 			foreach (XmlElement element in root.SelectNodes("AlwgPattern"))
 			{
 				patterns.Add(ReadPattern(data.PatternList, element));
+				names.Add(element.GetAttribute("Name").ToLower());
+			}
+			foreach (XmlElement cell in root.SelectNodes("Sequence/Cell"))
+			{
+				if (!names.Contains(cell.GetAttribute("Pattern").ToLower()))
+				{
+					throw new XmlException(fileName + " names a pattern that it does not hold: " + cell.GetAttribute("Pattern"));
+				}
 			}
 			XmlNodeList repetitions = root.SelectNodes("Repetition");
 			int[] counts = new int[repetitions.Count];

@@ -351,6 +351,15 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
         [Fact]
         public void PatternNameSelectionDialogListsThePatternsWithThumbnailsAndReturnsTheChosenOne()
         {
+            // Accept on an empty list, where no item can have the focus, returns no name
+            using (AlwgEditorForm empty = Open(out _, 0))
+            using (PatternNameSelectionDialog dialog = new PatternNameSelectionDialog(empty.EditorUI.SequenceEditUI.AlwgData.PatternList, empty.EditorUI.PatternEditUI))
+            {
+                dialog.Show();
+                ((Button)dialog.AcceptButton).PerformClick();
+                Assert.Null(dialog.PatternName);
+            }
+
             using (AlwgEditorForm form = Open(out IAlwgData data, 0, "A", "B"))
             using (PatternNameSelectionDialog dialog = new PatternNameSelectionDialog(form.EditorUI.SequenceEditUI.AlwgData.PatternList, form.EditorUI.PatternEditUI))
             {

@@ -214,22 +214,55 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
         }
 
         [Fact]
-        public void ImportingATextFileThatIsNotXmlShowsAnErrorAndChangesNothing()
+        public void AfterAnALWaveformImport_CuttingAPatternChangesNoOtherCell()
         {
-            string file = Path.Combine(folder, "notes.xad");
-            File.WriteAllText(file, "these are not waveforms");
+            string file = Path.Combine(folder, "wave.xad");
+            File.WriteAllText(file, "<AlwgData><AlwgPattern Name=\"A\" /><AlwgPattern Name=\"X\" /><AlwgPattern Name=\"B\" />"
+                + "<Sequence Channel=\"PG11\"><Cell Pattern=\"A\" /></Sequence><Sequence Channel=\"PG12\"><Cell Pattern=\"A\" /></Sequence><Repetition Count=\"1\" /></AlwgData>");
+            IAlwgData data = Program.CreateData();
+            IAlwgPattern x = AddPattern(data, "X");
+            IAlwgPattern b = AddPattern(data, "B");
+            data.PatternSequenceList.AddColumn(1);
+            data.PatternSequenceList[0][0] = x;
+            data.PatternSequenceList[1][0] = b;
+            using (AlwgEditorForm form = Program.CreateEditor(data))
+            {
+                form.Show();
+                using (ChooseFile(file))
+                    ClickMenu(form, "menuItem_File_ImportALWaveform");
+                // the cells that the import replaced on the screen change no cell
+                ListView list = form.EditorUI.PatternEditUI.PatternListView;
+                list.Items[1].Selected = true;
+                list.FocusedItem = list.Items[1];
+                form.EditorUI.PatternEditUI.CutPattern();
+                Assert.Equal("A/A", data.PatternSequenceList[0][0].Name + "/" + data.PatternSequenceList[1][0].Name);
+            }
+        }
+
+        [Fact]
+        public void ImportingABadALWaveformFileShowsAnErrorAndChangesNothing()
+        {
+            string notXml = Path.Combine(folder, "notes.xad");
+            File.WriteAllText(notXml, "these are not waveforms");
+            string unknownPattern = Path.Combine(folder, "wave.xad");
+            File.WriteAllText(unknownPattern, "<AlwgData><AlwgPattern Name=\"N\" /><Sequence Channel=\"PG11\"><Cell Pattern=\"zzz\" /></Sequence><Repetition Count=\"1\" /></AlwgData>");
             IAlwgData data = Program.CreateData();
             AddPattern(data, "keep", 0, 0, 1e-6, 1);
             data.PatternSequenceList.AddColumn(2);
             using (AlwgEditorForm form = Program.CreateEditor(data))
-            using (ModalAnswerer answerer = ChooseFile(file))
             {
-                ClickMenu(form, "menuItem_File_ImportALWaveform");
-                Assert.Single(answerer.Messages);
+                foreach (string file in new[] { notXml, unknownPattern })
+                {
+                    using (ModalAnswerer answerer = ChooseFile(file))
+                    {
+                        ClickMenu(form, "menuItem_File_ImportALWaveform");
+                        Assert.Single(answerer.Messages);
+                    }
+                    Assert.Equal(1, data.PatternList.Count);
+                    Assert.Equal("keep", data.PatternList[0].Name);
+                    Assert.Equal(2, data.PatternSequenceList.SequenceLength);
+                }
             }
-            Assert.Equal(1, data.PatternList.Count);
-            Assert.Equal("keep", data.PatternList[0].Name);
-            Assert.Equal(2, data.PatternSequenceList.SequenceLength);
         }
     }
 }

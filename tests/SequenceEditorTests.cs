@@ -350,5 +350,28 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                 }
             }
         }
+
+        [Fact]
+        public void SynchronizingWithOtherData_EditsThatData_AndEnablesItsALWaveformFileItems()
+        {
+            IAlwgData none = new AlwgData(); // a host's data with no channels
+            IAlwgData data = Program.CreateData();
+            using (AlwgEditorForm form = new AlwgEditorForm(null))
+            {
+                IAlwgDataProxy proxy = new IAlwgDataProxy(none);
+                form.EditorUI.PatternEditUI.Initialize(proxy.PatternList);
+                SequenceEditController controller = new SequenceEditController(proxy, form.EditorUI.SequenceEditUI, form.EditorUI.PatternEditUI);
+                MenuItem import = Field<MenuItem>(form, "menuItem_File_ImportALWaveform");
+                Field<MenuItem>(form, "menuItem_File").PerformClick();
+                Assert.False(import.Enabled);
+
+                controller.Synchronize(new IAlwgDataProxy(data));
+                form.EditorUI.SequenceEditUI.InsertColumn();
+                Assert.Equal(1, data.PatternSequenceList.SequenceLength);
+                Assert.Equal(0, none.PatternSequenceList.SequenceLength);
+                Field<MenuItem>(form, "menuItem_File").PerformClick();
+                Assert.True(import.Enabled);
+            }
+        }
     }
 }

@@ -237,6 +237,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				Control row = (Control)this.rows[rows.Count - 1];
 				rows.RemoveAt(rows.Count - 1);
 				this.Controls.Remove(row);
+				row.Dispose();
 			}
 		}
 		private void columnSelectionPanel_Click(object sender, EventArgs e){
@@ -326,6 +327,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			Control row = (Control)this.rows[rowIndex];
 			this.rows.RemoveAt(rowIndex);
 			this.Controls.Remove(row);
+			row.Dispose();
 			for(int i = rowIndex; i < this.rows.Count; i++){
 				PatternNameSelectionPanel r = (PatternNameSelectionPanel)this.rows[i];
 				r.Row = i;

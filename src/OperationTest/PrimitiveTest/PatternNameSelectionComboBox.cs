@@ -27,6 +27,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				if (components != null){
 					components.Dispose();
 				}
+				if (patternList != null){
+					patternList.ListChanged -= new System.EventHandler(this.patternList_ListChanged);
+					patternList.NameChanged -= new System.EventHandler(this.patternList_NameChanged);
+				}
 			}
 			base.Dispose( disposing );
 		}

@@ -51,7 +51,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		}
 		private void acceptButton_Click(object sender, System.EventArgs e)
 		{
-			this.patternName = this.patternList.Proxy[this.patternListView.FocusedItem.Index].Name;
+			if (this.patternListView.FocusedItem != null)
+			{
+				this.patternName = this.patternList.Proxy[this.patternListView.FocusedItem.Index].Name;
+			}
 		}
 
 		private void cancelButton_Click(object sender, System.EventArgs e)

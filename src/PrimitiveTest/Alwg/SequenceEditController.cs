@@ -49,6 +49,9 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				throw new ArgumentNullException();
 			}
 
+			this.data = data;
+			this.sequenceList = data.Proxy.PatternSequenceList;
+			AddAutoRef(sequenceList);
 			Synchronize();
 		}
 

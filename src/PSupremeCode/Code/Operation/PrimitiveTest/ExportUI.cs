@@ -495,7 +495,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				ListView lv = (ListView)sender;
 				foreach(ListViewItem item in lv.Items)
 				{
-					if(item.Text == e.Label)
+					if(item.Text == e.Label || (item.Index != e.Item && item.Text.ToLower() == e.Label.ToLower()))
 					{
 						MessageBox.Show(resources.GetString("PatternNameExists"), resources.GetString("PatternNameError"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						e.CancelEdit = true;
@@ -585,6 +585,9 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 			// Generate thumbnail.
 			Image img = bmp.GetThumbnailImage(80, 40, null, IntPtr.Zero);
+			g.Dispose();
+			pen.Dispose();
+			bmp.Dispose();
 
 			return img;
 		}

@@ -676,6 +676,11 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				this.menuItem_File_ExportALWaveform.Enabled = false;
 				this.menuItem_File_ImportALWaveform.Enabled = false;
 			}
+			else
+			{
+				this.menuItem_File_ExportALWaveform.Enabled = true;
+				this.menuItem_File_ImportALWaveform.Enabled = true;
+			}
 			if ( this.editorUI.PatternEditUI.PatternListView.SelectedItems.Count == 0 )
 			{
 				this.menuItem_File_ExportPattern.Enabled = false;
@@ -749,7 +754,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		{
 			this.editorUI.SequenceEditUI.UpdateRepeatCount();
 
-			if ( this.GetData().PatternSequenceList.Count == 0 )
+			if ( this.GetData().PatternSequenceList.Count > 0 )
 			{
 				this.menuItem_Column_Insert.Enabled =
 					(this.GetData().PatternSequenceList.SequenceLength < 512);
