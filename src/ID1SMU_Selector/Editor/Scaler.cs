@@ -91,7 +91,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 if (timeMax == value) return;
                 timeMax = value;
                 recomputeTimeTicks();
-                onTimeScaleChanged();
+                if (onTimeScaleChanged != null)
+                    onTimeScaleChanged();
             }
         }
         public Time TimeMin
@@ -101,7 +102,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 if (timeMin == value) return;
                 timeMin = value;
                 recomputeTimeTicks();
-                onTimeScaleChanged();
+                if (onTimeScaleChanged != null)
+                    onTimeScaleChanged();
             }
         }
         public void SetTimeMinMax(Time min, Time max)
@@ -111,7 +113,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             timeMin = min;
             timeMax = max;
             recomputeTimeTicks();
-            onTimeScaleChanged();
+            if (onTimeScaleChanged != null)
+                onTimeScaleChanged();
         }
         public bool TimeMaxAuto
         {
@@ -119,7 +122,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             set {
                 if (timeMaxAuto == value) return;
                 timeMaxAuto = value;
-                onTimeScaleChanged();
+                if (onTimeScaleChanged != null)
+                    onTimeScaleChanged();
             }
         }
         public bool TimeMinAuto
@@ -128,7 +132,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             set {
                 if (timeMinAuto == value) return;
                 timeMinAuto = value;
-                onTimeScaleChanged();
+                if (onTimeScaleChanged != null)
+                    onTimeScaleChanged();
             }
         }
         public bool TimeBaseScale
@@ -315,6 +320,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 if (newMax == time)
                     newMax = new Time(time.T + Time.TIME_RESOLUTION.T);
                 this.timeMax = newMax;
+                recomputeTimeTicks();
                 if (onTimeScaleChanged != null)
                     onTimeScaleChanged();
             }

@@ -92,6 +92,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             if (scalerArray.Count > 0)
             {
                 timeMin =((Scaler)this.scalerArray[0]).TimeMin;
+                timeMax = ((Scaler)this.scalerArray[0]).TimeMax;
                 TimeMinAuto = ((Scaler)this.scalerArray[0]).TimeMinAuto;
                 TimeMaxAuto = ((Scaler)this.scalerArray[0]).TimeMaxAuto;
                 if (timeMaxAuto)

@@ -163,6 +163,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                     }
                 }
             } while (tickIterator.next());
+            p.Dispose();
 
             this.updateTextBox();
 
@@ -228,6 +229,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 Graphics g = panel.CreateGraphics();
                 SizeF size = g.MeasureString(labelValue().ToString(), panel.Font, 1000, sf);
+                g.Dispose();
                 if (d - size.Width / 2 > 0)
                 {
                     return new PointF((float)d, 10);
@@ -314,6 +316,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             Pen p = (Pen)Pens.Black.Clone();
             p.Width = 4.0f;
             g.DrawLine(p, new Point(0, 0), new Point(panel.Width, 0));
+            p.Dispose();
 
             drawAxis(g);
         }
@@ -321,7 +324,12 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         private void label_paint(object sender, PaintEventArgs e)
         {
             label.Text = "Time(s)";
-            label.Font = new Font("Tahoma", 10, FontStyle.Bold);
+            Font font = new Font("Tahoma", 10, FontStyle.Bold);
+            label.Font = font;
+            if (label.Font != font)
+            {
+                font.Dispose();
+            }
             label.TextAlign = ContentAlignment.MiddleCenter;
         }
 
@@ -351,7 +359,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             Refresh();
             if (panel.Width > 0)
             {
-                drawAxis(panel.CreateGraphics());
+                using (Graphics g = panel.CreateGraphics())
+                {
+                    drawAxis(g);
+                }
             }
         }
 
@@ -462,6 +473,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 Graphics g = panel.CreateGraphics();
                 SizeF size = g.MeasureString(Voltage.VOLTAGE_RESOLUTION.L.ToString("0.0000"), panel.Font, 1000, sf);
+                g.Dispose();
                 if (d + size.Height / 2 < panel.Height)
                 {
                     return new PointF(panel.Width - size.Width / 2 - 3, d - size.Height / 2);
@@ -556,6 +568,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             Pen p = (Pen)Pens.Black.Clone();
             p.Width = 4.0f;
             g.DrawLine(p, new Point(panel.Width, 0), new Point(panel.Width, panel.Height));
+            p.Dispose();
             drawAxis(g);
         }
         private void label_paint(object sender, PaintEventArgs e)
@@ -571,7 +584,11 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             matrix.RotateAt(180, new PointF((float)rect.Width / 2, (float)rect.Height / 2));
             g.Transform = matrix;
 
-            g.DrawString("Amplitude(V)", new Font("Tahoma", 10, FontStyle.Bold), System.Drawing.SystemBrushes.ControlText, rect, stringFormat);
+            Font font = new Font("Tahoma", 10, FontStyle.Bold);
+            g.DrawString("Amplitude(V)", font, System.Drawing.SystemBrushes.ControlText, rect, stringFormat);
+            font.Dispose();
+            matrix.Dispose();
+            stringFormat.Dispose();
         }
 
         private void resize(object sender, EventArgs e)
@@ -600,7 +617,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             Refresh();
             if (panel.Width > 0)
             {
-                drawAxis(panel.CreateGraphics());
+                using (Graphics g = panel.CreateGraphics())
+                {
+                    drawAxis(g);
+                }
             }
         }
         private void MinTextBox_Validating(object sender, CancelEventArgs e)
@@ -786,7 +806,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public double Round(double val)
         {
-            return Round(this.value, this.resolution);
+            return Round(val, this.resolution);
         }
 
         public double Round()
@@ -818,6 +838,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public override bool Equals(object o)
         {
+            if (o == null)
+            {
+                return false;
+            }
             DoubleConverter d = (DoubleConverter)o;
             if (Math.Abs(this.Round() - d.Round()) < Double.Epsilon)
             {
@@ -831,11 +855,15 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Round().GetHashCode();
         }
 
         public static bool operator ==(DoubleConverter op1, DoubleConverter op2)
         {
+            if ((object)op1 == null || (object)op2 == null)
+            {
+                return (object)op1 == (object)op2;
+            }
             if (Math.Abs(op1.Round() - op2.Round()) < Double.Epsilon)
             {
                 return true;
@@ -874,6 +902,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator !=(DoubleConverter op1, DoubleConverter op2)
         {
+            if ((object)op1 == null || (object)op2 == null)
+            {
+                return (object)op1 != (object)op2;
+            }
             if (Math.Abs(op1.Round() - op2.Round()) >= Double.Epsilon)
             {
                 return true;
