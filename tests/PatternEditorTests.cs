@@ -240,6 +240,13 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             Assert.False(wp.enableAdd(1));
             Assert.True(wp.enableAdd(2));
             Assert.False(wp.enableAdd(0));
+
+            // The pivot list takes a first pivot, and one that comes before all others.
+            PivotListClass list = new PivotListClass();
+            list.insert(At(0.001, 0), out int first);
+            list.insert(At(0, 1), out int second);
+            Assert.Equal(new[] { 0, 0, 2 }, new[] { first, second, list.Count });
+            Assert.Equal(new[] { 0, 0.001 }, new[] { list[0].Time.T, list[1].Time.T });
         }
 
         [Fact]
@@ -277,7 +284,15 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
             wp.movePivot(2, At(2, 0));
             Assert.Equal(1e-8 + 0.67108863, wp[2].Time.T, 9);
             wp.movePivot(2, new Time(0.001));
+            // The first pivot stays at 0 s, moved by time alone.
+            Assert.Equal(0, wp.movePivot(0, new Time(0.0003)).Time.T);
             Assert.Equal("0:5 1E-08:40 0.001:0", Shape(wp));
+
+            // A copy's pivots are its own.
+            WavePatternClass copy = Pattern();
+            copy.Copy(wp);
+            wp.movePivot(1, new Voltage(3));
+            Assert.Equal("0:5 1E-08:40 0.001:0", Shape(copy));
         }
 
         [Fact]
@@ -387,7 +402,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                 ui.InsertColumn();
                 Assert.Equal(1, data.PatternSequenceList.SequenceLength);
 
-                Run(() => ui.EditColumn(0), f =>
+                List<string> messages = Run(() => ui.EditColumn(0), f =>
                 {
                     Assert.Equal(new[] { "Untitled1", "Untitled2" }, new[] { f[0].Wp.Name, f[1].Wp.Name });
                     f[0].Wpe.Ge.addPivot();
@@ -411,7 +426,25 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                     // File > Save asks a name for each Untitled pattern.
                     Field<MenuItem>(f, "menuSave").PerformClick();
                     Assert.Equal(new[] { "Q1", "Q2" }, new[] { f[0].Wp.Name, f[1].Wp.Name });
+
+                    // With no pattern selected, Enter in Delta T or Delta V and another Ref Pt move nothing.
+                    f[1].Wpe.Selected = false;
+                    TextBox deltaV = Field<TextBox>(rfp, "deltaVTextBox");
+                    deltaV.Text = "1";
+                    try
+                    {
+                        Raise(deltaT, "OnKeyPress", new KeyPressEventArgs('\r'));
+                        Raise(deltaV, "OnKeyPress", new KeyPressEventArgs('\r'));
+                        Field<ComboBox>(rfp, "refPointNoComboBox").SelectedIndex = 1;
+                    }
+                    finally
+                    {
+                        // closing with no pattern selected would never end
+                        f[1].Wpe.Selected = true;
+                    }
+                    Assert.Equal("0:0 0.0002:0 0.001:0", Shape(f[1].Wp));
                 }, "Q1", "Q2");
+                Assert.Single(messages); // Save on closing
 
                 IAlwgPatternSequenceList cells = data.PatternSequenceList;
                 Assert.Equal(new[] { "Q1", "Q2" }, new[] { cells[0][0].Name, cells[1][0].Name });
@@ -421,7 +454,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
         }
 
         [Fact]
-        public void EnteringTheTablesEmptyRowAppendsOnePivotAndItsRow_AndLeavingItAddsNoOther()
+        public void EnteringTheTablesEmptyRowAppendsOnePivot_ItsFirstRowTakesALevelWithDeltaTimeOn_AndAClearedCellGetsItsValueBack()
         {
             IAlwgData data = Program.CreateData();
             using (AlwgEditorForm editor = Program.CreateEditor(data))
@@ -447,6 +480,19 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                     }
                     grid.CurrentCell = new DataGridCell(0, 1);
                     Assert.Equal(Shape(f[0].Wp), Table(te));
+
+                    // With Delta Time on, a level typed in the first row moves pivot 0; a cleared cell gets its value back.
+                    Field<CheckBox>(te, "deltaTimeCheckBox").Checked = true;
+                    DataTable table = Field<DataTable>(te, "table");
+                    TextBox box = ((DataGridTextBoxColumn)grid.TableStyles[0].GridColumnStyles["Level"]).TextBox;
+                    grid.CurrentCell = new DataGridCell(0, 2);
+                    Raise(box, "OnKeyDown", new KeyEventArgs(Keys.D2));
+                    table.Rows[0]["Level"] = 2.0;
+                    Assert.Equal(2, f[0].Wp[0].Level.L);
+                    grid.CurrentCell = new DataGridCell(1, 2);
+                    Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.D0));
+                    table.Rows[1]["Level"] = DBNull.Value;
+                    Assert.Equal(0.0, table.Rows[1]["Level"]);
                 }, "P1");
                 Assert.Equal(3, data.PatternList["P1"].Shape.Count);
             }
@@ -480,6 +526,20 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor.Tests
                     RefPoint reference = f[1].Wpe.Ge.RefP;
                     Assert.True(reference.IsRefWavePattern);
                     Assert.Equal(2e-6, reference.P.Time.T, 12);
+
+                    // No channel shown leaves Ref Ch. empty; PG11 shown alone is then the reference channel.
+                    ComboBox channels = Field<ComboBox>(Field<SetRefPoint>(f, "rfp"), "channelComboBox");
+                    try
+                    {
+                        f.rebuildWavePatternEditorForm(new System.Collections.ArrayList());
+                        Assert.Empty(channels.Items);
+                    }
+                    finally
+                    {
+                        // closing after a failed rebuild would never end
+                        f.rebuildWavePatternEditorForm(new System.Collections.ArrayList { f[0].Pa });
+                    }
+                    Assert.Equal("PG11", channels.SelectedItem);
                 });
             }
         }

@@ -452,7 +452,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		public void refreshDeltaTextBox()
 		{
-			if( refPointNoComboBox.SelectedIndex >= 0 )
+			if( refPointNoComboBox.SelectedIndex >= 0 && getSelectedPivot() != null )
 			{
 				Time deltaT = getSelectedPivot().Time - getReferenceWavePatternGuiCell().Wp[refPointNoComboBox.SelectedIndex].Time;
 				Voltage deltaV = getSelectedPivot().Level - getReferenceWavePatternGuiCell().Wp[refPointNoComboBox.SelectedIndex].Level;
@@ -550,7 +550,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			WavePatternClass selectedWavePattern = getSelectedWavePattern();
 
 			int selectedPivotIndex = getSelectedPivotIndex();
-			if (selectedPivotIndex == 0)
+			if (selectedPivotIndex <= 0)
 			{
 				return;
 			}
@@ -589,6 +589,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 			WavePatternClass selectedWavePattern = getSelectedWavePattern();
 			int selectedPivotIndex = getSelectedPivotIndex();
+			if (selectedPivotIndex < 0)
+			{
+				return;
+			}
 
 			try
 			{
@@ -634,7 +638,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			{
 				channelComboBox.SelectedIndex = selectedIndex;
 			}
-			else
+			else if( channelComboBox.Items.Count > 0 )
 			{
 				channelComboBox.SelectedIndex = 0;
 			}
@@ -708,7 +712,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void scaler_timeScaleChanged()
 		{
-			for ( int i = 1; i < wavePatternInfoArray.Count; i++ )
+			for ( int i = 0; i < wavePatternInfoArray.Count; i++ )
 			{
 				Scaler scaler = ((WavePatternGuiCell)wavePatternInfoArray[i]).Wpe.Ge.GraphScale;
 

@@ -67,7 +67,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             this.clear();
             for( int i = 0; i < source.Count; i ++ )
             {
-                this.addPivot( source[i] );
+                this.addPivot( source[i].Clone() );
             }
         }
         public bool Equals( WavePatternClass wp )
@@ -507,7 +507,11 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 t_moved = this[index-1].Time + Time.TIME_RESOLUTION;
             }
-            if( index != this.Count - 1 )
+            if( index == 0 )
+            {
+                t_moved = this[0].Time;
+            }
+            else if( index != this.Count - 1 )
             {
                 if( !this.smallerOrEqualToRightTimeResln( index, t ) )
                 {

@@ -223,6 +223,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			}
 			base.Dispose( disposing );
             this.wavePattern.pivotAdded -=new WavePatternClass.PivotAddedHandler(pivotAdded);
+            this.wavePattern.pivotMoved -=new WavePatternClass.PivotMovedHandler(pivotMoved);
+            this.wavePattern.pivotInserted -=new WavePatternClass.PivotInsertedHandler(pivotInserted);
+            this.wavePattern.pivotDeleted -=new WavePatternClass.PivotDeletedHandler(pivotDeleted);
+            this.wavePattern.pivotClear -=new WavePatternClass.PivotClearHandler(pivotClear);
         }
 
 		#region コンポーネント デザイナで生成されたコード 
@@ -344,12 +348,12 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             Voltage v = p.Level;
             bool stat = p.Enabled;
 
-            if (DeltaTDisplay)
+            if (DeltaTDisplay && index > 0)
             {
                 double dt = p.Time.T;
                 t = new Time(wavePattern[index - 1].Time.T + dt);
             }
-            if (DeltaVDisplay)
+            if (DeltaVDisplay && index > 0)
             {
                 double dv = p.Level.L;
                 v = new Voltage(wavePattern[index - 1].Level.L + dv);
@@ -463,6 +467,14 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         private void table_ColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
             int index = (int)e.Row["#"];
+            if (e.ProposedValue == DBNull.Value)
+            {
+                table.ColumnChanged -= new DataColumnChangeEventHandler(table_ColumnChanged);
+                e.Row["Time"] = getTime(index);
+                e.Row["Level"] = getLevel(index);
+                e.Row["Switch"] = getSwitch(index);
+                return;
+            }
             Voltage v = new Voltage((double)e.Row["Level"]);
             Time t = new Time((double)e.Row["Time"]);
             int switchFlag = (int)e.Row["Switch"];
@@ -784,8 +796,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             Object value = this.GetColumnValueAtRow(source, rowNum);
             if (value != null)
             {
-                foreBrush = new SolidBrush(Color.Black);
-                backBrush = new SolidBrush(Color.AliceBlue);
+                foreBrush = Brushes.Black;
+                backBrush = Brushes.AliceBlue;
             }
             base.Paint(g, bounds, source,rowNum, backBrush, foreBrush, alignToRight);
         }

@@ -515,9 +515,12 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		private void drawPosition(Graphics g) {
 			if (this.SelectedPivotIndex > 0 && wavePattern.Count == this.pivotPanelList.Count) {
 				Brush brush = new SolidBrush(Color.Black);
+				Font font = new Font("Tahoma",9);
 				PointF p = calculateLabelPosition(scale.pivotToPoint(wavePattern[this.SelectedPivotIndex]));
 				g.DrawString("( " + wavePattern[this.SelectedPivotIndex].Time.T.ToString("0.000E0") + ", " + wavePattern[this.SelectedPivotIndex].Level.L.ToString("0.000E0") + " )",
-					new Font("Tahoma",9),brush,p);
+					font,brush,p);
+				font.Dispose();
+				brush.Dispose();
 			}
 		}
 
@@ -527,6 +530,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			for (int i = 0; i < wavePattern.Count-1;i++) {
 				g.DrawLine(linePen,scale.pivotToPoint(wavePattern[i]),scale.pivotToPoint(wavePattern[i+1]));
 			}
+			linePen.Dispose();
 		}
 
 		private void drawScale(Graphics g) {
@@ -565,6 +569,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				}
 				g.DrawLine(scalePen,0,y,this.graphPane.Width,y);
 			}
+			scalePen.Dispose();
 		}
 
 		private void drawPulseSwitch(Graphics g) {
@@ -679,6 +684,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			g.DrawLine(refLinePen,
 				this.refCursor.Width/2, 0,
 				this.refCursor.Width/2, this.refCursor.Height);			
+			refLinePen.Dispose();
 		}
 		private void verticalCursor_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
 			Graphics g = e.Graphics;
@@ -687,6 +693,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			g.DrawLine(linePen,
 				this.verticalCursor.Width/2, 0,
 				this.verticalCursor.Width/2, this.verticalCursor.Height);
+			linePen.Dispose();
 		}
 
 		private void horizontalCursor_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
@@ -696,6 +703,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			g.DrawLine(linePen,
 				0, this.horizontalCursor.Height/2,
 				this.horizontalCursor.Width, this.horizontalCursor.Height/2);
+			linePen.Dispose();
 		
 		}
 

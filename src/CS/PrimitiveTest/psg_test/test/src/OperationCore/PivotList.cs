@@ -86,6 +86,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				}
 					
 			}
+			if(i<0)
+				array.Insert(0,p);
 			index=i+1;
 			if(this.pivotCountChanged!=null)
 				this.pivotCountChanged(array.Count);
