@@ -112,8 +112,8 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         {
             if (v == 0) return 1.0;
             int sign = Math.Sign(v);
-            double tmp = Math.Floor(Math.Ceiling(Math.Log10(Math.Abs(v)) - 1) / 3) * 3;
-            double ret = Math.Round(Math.Pow(10, tmp), 3);
+            double exponent = Math.Floor(Math.Ceiling(Math.Log10(Math.Abs(v)) - 1) / 3) * 3;
+            double ret = Math.Round(Math.Pow(10, exponent), 3);
             return ret;
         }
 
