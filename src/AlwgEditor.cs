@@ -113,8 +113,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             if (v == 0) return 1.0;
             int sign = Math.Sign(v);
             double exponent = Math.Floor(Math.Ceiling(Math.Log10(Math.Abs(v)) - 1) / 3) * 3;
-            double ret = Math.Round(Math.Pow(10, exponent), 3);
-            return ret;
+            return Math.Round(Math.Pow(10, exponent), 3);
         }
 
         public void drawAxis(Graphics g)
@@ -232,11 +231,11 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 g.Dispose();
                 if (d - size.Width / 2 > 0)
                 {
-                    return new PointF((float)d, 10);
+                    return new PointF(d, 10);
                 }
                 else
                 {
-                    return new PointF((float)(d + size.Width / 2), 10);
+                    return new PointF(d + size.Width / 2, 10);
                 }
             }
 
@@ -581,7 +580,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             stringFormat.LineAlignment = StringAlignment.Center;
 
             Matrix matrix = new Matrix();
-            matrix.RotateAt(180, new PointF((float)rect.Width / 2, (float)rect.Height / 2));
+            matrix.RotateAt(180, new PointF(rect.Width / 2, rect.Height / 2));
             g.Transform = matrix;
 
             Font font = new Font("Tahoma", 10, FontStyle.Bold);
@@ -876,7 +875,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator ==(DoubleConverter op1, double op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op2, op1.Resolution);
+            DoubleConverter op = new DoubleConverter(op2, op1.Resolution);
             if (Math.Abs(op1.Round() - op.Round()) < Double.Epsilon)
             {
                 return true;
@@ -889,7 +888,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator ==(double op1, DoubleConverter op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op1, op2.Resolution);
+            DoubleConverter op = new DoubleConverter(op1, op2.Resolution);
             if (Math.Abs(op.Round() - op2.Round()) < Double.Epsilon)
             {
                 return true;
@@ -918,7 +917,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator !=(DoubleConverter op1, double op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op2, op1.Resolution);
+            DoubleConverter op = new DoubleConverter(op2, op1.Resolution);
             if (Math.Abs(op1.Round() - op.Round()) >= Double.Epsilon)
             {
                 return true;
@@ -931,7 +930,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator !=(double op1, DoubleConverter op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op1, op2.Resolution);
+            DoubleConverter op = new DoubleConverter(op1, op2.Resolution);
             if (Math.Abs(op.Round() - op2.Round()) >= Double.Epsilon)
             {
                 return true;
@@ -960,7 +959,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator >(DoubleConverter op1, double op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op2, op1.Resolution);
+            DoubleConverter op = new DoubleConverter(op2, op1.Resolution);
             if (Math.Abs(op1.Round() - op.Round()) < Double.Epsilon)
             {
                 return false;
@@ -977,7 +976,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator >(double op1, DoubleConverter op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op1, op2.Resolution);
+            DoubleConverter op = new DoubleConverter(op1, op2.Resolution);
             if (Math.Abs(op.Round() - op2.Round()) < Double.Epsilon)
             {
                 return false;
@@ -1009,7 +1008,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         }
         public static bool operator <(DoubleConverter op1, double op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op2, op1.Resolution);
+            DoubleConverter op = new DoubleConverter(op2, op1.Resolution);
             if (Math.Abs(op1.Round() - op.Round()) < Double.Epsilon)
             {
                 return false;
@@ -1026,7 +1025,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator <(double op1, DoubleConverter op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op1, op2.Resolution);
+            DoubleConverter op = new DoubleConverter(op1, op2.Resolution);
             if (Math.Abs(op.Round() - op2.Round()) < Double.Epsilon)
             {
                 return false;
@@ -1059,7 +1058,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator >=(DoubleConverter op1, double op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op2, op1.Resolution);
+            DoubleConverter op = new DoubleConverter(op2, op1.Resolution);
             if (Math.Abs(op1.Round() - op.Round()) < Double.Epsilon)
             {
                 return true;
@@ -1076,7 +1075,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator >=(double op1, DoubleConverter op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op1, op2.Resolution);
+            DoubleConverter op = new DoubleConverter(op1, op2.Resolution);
             if (Math.Abs(op.Round() - op2.Round()) < Double.Epsilon)
             {
                 return true;
@@ -1108,7 +1107,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         }
         public static bool operator <=(DoubleConverter op1, double op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op2, op1.Resolution);
+            DoubleConverter op = new DoubleConverter(op2, op1.Resolution);
             if (Math.Abs(op1.Round() - op.Round()) < Double.Epsilon)
             {
                 return true;
@@ -1125,7 +1124,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
         public static bool operator <=(double op1, DoubleConverter op2)
         {
-            DoubleConverter op = new DoubleConverter((double)op1, op2.Resolution);
+            DoubleConverter op = new DoubleConverter(op1, op2.Resolution);
             if (Math.Abs(op.Round() - op2.Round()) < Double.Epsilon)
             {
                 return true;
