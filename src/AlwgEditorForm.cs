@@ -1019,7 +1019,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		
 		public IAlwgData GetData()
 		{
-			return (this.editorUI.SequenceEditUI.AlwgData.Proxy as IAlwgData);
+			return this.editorUI.SequenceEditUI.AlwgData.Proxy;
 		}
 		public IAlwgPatternList GetPatternList()
 		{
