@@ -757,7 +757,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			if ( this.GetData().PatternSequenceList.Count > 0 )
 			{
 				this.menuItem_Column_Insert.Enabled =
-					(this.GetData().PatternSequenceList.SequenceLength < 512);
+					(this.GetData().PatternSequenceList.SequenceLength < SequenceEditController.MAX_COLUMNS);
 			}
 
 			ArrayList clickedColumns = this.editorUI.SequenceEditUI.ClickedColumns;
