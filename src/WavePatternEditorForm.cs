@@ -247,7 +247,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			initialize();
 			this.Text = "Pattern Editor: " + patternName;
 
-			IAlwgPattern iap = patternList.Proxy[patternName] as IAlwgPattern;
+			IAlwgPattern iap = patternList.Proxy[patternName];
 			itAlwgPatternList = patternList;
 
 			WavePatternClass wp = new WavePatternClass(patternName,iap.Shape as IAlwgTimeAndVoltagePivotList);
@@ -379,7 +379,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			int altitude = 0 ;			
 			for(int current = 0 ; current < sequenceList.Count ; ++ current )
 			{
-				IAlwgPattern pattern = sequenceList[current][column] as IAlwgPattern;
+				IAlwgPattern pattern = sequenceList[current][column];
 
 				string patternName = pattern.Name ;
 				if( patternName.Equals( sequenceList.DefaultPattern.Name ) )
@@ -480,7 +480,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		{			
 			for(int i = 0 ; i < wavePatternGuiArray.Count ; ++ i)
 			{
-				if ( ((WavePatternClass)((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wp).Equals(wp) ) return true ;
+				if ( ((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wp.Equals(wp) ) return true ;
 			}
 			return false ;
 		}
@@ -1313,7 +1313,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 								((WavePatternGuiCell)wavePatternGuiArray[ index ]).Wp.Name = itPatternNameDlg.PatternName ;
 
 								/// No existed this pattern , then add it to the itAlwgPatternList
-								IAlwgPattern pt = (IAlwgPattern)itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
+								IAlwgPattern pt = itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
 								itAlwgPatternList.Proxy.Add(pt) ;
 
 								if ( rowNo == -1 )
@@ -1379,7 +1379,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 									((WavePatternGuiCell)wavePatternGuiArray[ index ]).Wpe.Te.setCaption(itPatternNameDlg.PatternName) ;
 									((WavePatternGuiCell)wavePatternGuiArray[ index ]).Wp.Name = itPatternNameDlg.PatternName ;								
 
-									IAlwgPattern pt = (IAlwgPattern)itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
+									IAlwgPattern pt = itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
 									itAlwgPatternList.Proxy.Add(pt) ;
 
 									if ( rowNo == -1 )
@@ -1926,7 +1926,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 					// create a new one 
 
-					IAlwgPattern pt0 = (IAlwgPattern)itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
+					IAlwgPattern pt0 = itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
 					itAlwgPatternList.Proxy.Add(pt0) ;
 
 					itAlwgPatternList.AssertListChange() ;
