@@ -1500,8 +1500,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void menuNewWavePattern_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.clear() ;
+			selectedWavePatternEditors().clear() ;
 			this.wpList.clearUndoRedo();
 		}
 
@@ -1529,20 +1528,17 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void menuAddPivot_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.addPivot() ;
+			selectedWavePatternEditors().Ge.addPivot() ;
 		}
 
 		private void menuDeletePivot_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.deletePivot() ;
+			selectedWavePatternEditors().Ge.deletePivot() ;
 		}
 
 		private void menuSameAsLeft_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.sameAsLeftPivot();
+			selectedWavePatternEditors().Ge.sameAsLeftPivot();
 		}
 
 		private void menuSetTimeScale_Click(object sender, System.EventArgs e)
@@ -1721,14 +1717,12 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void buttonAdd_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.addPivot() ;
+			selectedWavePatternEditors().Ge.addPivot() ;
 		}
 
 		private void buttonDelete_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.deletePivot() ;
+			selectedWavePatternEditors().Ge.deletePivot() ;
 		}
 
 		/// <summary>
@@ -1736,8 +1730,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void menuItem_ClipboardCopy_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Te.copyPatternToClipboard() ;
+			selectedWavePatternEditors().Te.copyPatternToClipboard() ;
 		}
 
 		/// <summary>
@@ -1745,8 +1738,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void menuItem_ClipboardPaste_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors() ;
-			if ( wpes.Te.pastePatternFromClipboard() ) 
+			if ( selectedWavePatternEditors().Te.pastePatternFromClipboard() ) 
 			{				
 				undoDisable() ;
 				redoDisable() ;		
@@ -1760,8 +1752,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void contextMenu_ClipboardCopy_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Te.copyPatternToClipboard() ;
+			selectedWavePatternEditors().Te.copyPatternToClipboard() ;
 		}
 
 		/// <summary>
@@ -1769,8 +1760,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void contextMenu_ClipboardPaste_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors() ;
-			if ( wpes.Te.pastePatternFromClipboard() ) 
+			if ( selectedWavePatternEditors().Te.pastePatternFromClipboard() ) 
 			{
 				undoDisable() ;
 				redoDisable() ;
@@ -1894,8 +1884,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 										
 									for(int i=0; i<wavePatternGuiArray.Count; i++)
 									{
-										WavePatternGuiCell wpc = (WavePatternGuiCell)wavePatternGuiArray[ i ];
-										if ( wpes == wpc.Wpe) 
+										if ( wpes == ((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wpe) 
 										{
 											itAlwgData.Proxy.PatternSequenceList[ i ][ this.columnNo ] = pt ;
 											break ;
@@ -1945,8 +1934,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 										
 							for(int i=0; i<wavePatternGuiArray.Count; i++)
 							{
-								WavePatternGuiCell wpc = (WavePatternGuiCell)wavePatternGuiArray[ i ];
-								if ( wpes == wpc.Wpe ) 
+								if ( wpes == ((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wpe ) 
 								{
 									itAlwgData.Proxy.PatternSequenceList[ i ][ this.columnNo ] = pt0 ;
 									break ;
