@@ -1978,7 +1978,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		public DialogResult ShowDialogWithInvariantCulture ()
 		{
-			CultureInfo orignal_culture = Thread.CurrentThread.CurrentCulture;
+			CultureInfo original_culture = Thread.CurrentThread.CurrentCulture;
 
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;	
 		
@@ -1989,7 +1989,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 			finally
 			{	
-				Thread.CurrentThread.CurrentCulture = orignal_culture;
+				Thread.CurrentThread.CurrentCulture = original_culture;
 			}
 		}
 
