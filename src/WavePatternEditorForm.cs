@@ -247,7 +247,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			initialize();
 			this.Text = "Pattern Editor: " + patternName;
 
-			IAlwgPattern iap = patternList.Proxy[patternName] as IAlwgPattern;
+			IAlwgPattern iap = patternList.Proxy[patternName];
 			itAlwgPatternList = patternList;
 
 			WavePatternClass wp = new WavePatternClass(patternName,iap.Shape as IAlwgTimeAndVoltagePivotList);
@@ -379,7 +379,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			int altitude = 0 ;			
 			for(int current = 0 ; current < sequenceList.Count ; ++ current )
 			{
-				IAlwgPattern pattern = sequenceList[current][column] as IAlwgPattern;
+				IAlwgPattern pattern = sequenceList[current][column];
 
 				string patternName = pattern.Name ;
 				if( patternName.Equals( sequenceList.DefaultPattern.Name ) )
@@ -480,7 +480,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		{			
 			for(int i = 0 ; i < wavePatternGuiArray.Count ; ++ i)
 			{
-				if ( ((WavePatternClass)((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wp).Equals(wp) ) return true ;
+				if ( ((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wp.Equals(wp) ) return true ;
 			}
 			return false ;
 		}
@@ -1313,7 +1313,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 								((WavePatternGuiCell)wavePatternGuiArray[ index ]).Wp.Name = itPatternNameDlg.PatternName ;
 
 								/// No existed this pattern , then add it to the itAlwgPatternList
-								IAlwgPattern pt = (IAlwgPattern)itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
+								IAlwgPattern pt = itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
 								itAlwgPatternList.Proxy.Add(pt) ;
 
 								if ( rowNo == -1 )
@@ -1379,7 +1379,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 									((WavePatternGuiCell)wavePatternGuiArray[ index ]).Wpe.Te.setCaption(itPatternNameDlg.PatternName) ;
 									((WavePatternGuiCell)wavePatternGuiArray[ index ]).Wp.Name = itPatternNameDlg.PatternName ;								
 
-									IAlwgPattern pt = (IAlwgPattern)itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
+									IAlwgPattern pt = itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
 									itAlwgPatternList.Proxy.Add(pt) ;
 
 									if ( rowNo == -1 )
@@ -1500,8 +1500,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void menuNewWavePattern_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.clear() ;
+			selectedWavePatternEditors().clear() ;
 			this.wpList.clearUndoRedo();
 		}
 
@@ -1529,20 +1528,17 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void menuAddPivot_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.addPivot() ;
+			selectedWavePatternEditors().Ge.addPivot() ;
 		}
 
 		private void menuDeletePivot_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.deletePivot() ;
+			selectedWavePatternEditors().Ge.deletePivot() ;
 		}
 
 		private void menuSameAsLeft_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.sameAsLeftPivot();
+			selectedWavePatternEditors().Ge.sameAsLeftPivot();
 		}
 
 		private void menuSetTimeScale_Click(object sender, System.EventArgs e)
@@ -1721,14 +1717,12 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private void buttonAdd_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.addPivot() ;
+			selectedWavePatternEditors().Ge.addPivot() ;
 		}
 
 		private void buttonDelete_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Ge.deletePivot() ;
+			selectedWavePatternEditors().Ge.deletePivot() ;
 		}
 
 		/// <summary>
@@ -1736,8 +1730,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void menuItem_ClipboardCopy_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Te.copyPatternToClipboard() ;
+			selectedWavePatternEditors().Te.copyPatternToClipboard() ;
 		}
 
 		/// <summary>
@@ -1745,8 +1738,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void menuItem_ClipboardPaste_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors() ;
-			if ( wpes.Te.pastePatternFromClipboard() ) 
+			if ( selectedWavePatternEditors().Te.pastePatternFromClipboard() ) 
 			{				
 				undoDisable() ;
 				redoDisable() ;		
@@ -1760,8 +1752,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void contextMenu_ClipboardCopy_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors();
-			wpes.Te.copyPatternToClipboard() ;
+			selectedWavePatternEditors().Te.copyPatternToClipboard() ;
 		}
 
 		/// <summary>
@@ -1769,8 +1760,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		private void contextMenu_ClipboardPaste_Click(object sender, System.EventArgs e)
 		{
-			WavePatternEditors wpes = selectedWavePatternEditors() ;
-			if ( wpes.Te.pastePatternFromClipboard() ) 
+			if ( selectedWavePatternEditors().Te.pastePatternFromClipboard() ) 
 			{
 				undoDisable() ;
 				redoDisable() ;
@@ -1894,8 +1884,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 										
 									for(int i=0; i<wavePatternGuiArray.Count; i++)
 									{
-										WavePatternGuiCell wpc = (WavePatternGuiCell)wavePatternGuiArray[ i ];
-										if ( wpes == wpc.Wpe) 
+										if ( wpes == ((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wpe) 
 										{
 											itAlwgData.Proxy.PatternSequenceList[ i ][ this.columnNo ] = pt ;
 											break ;
@@ -1926,7 +1915,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 					// create a new one 
 
-					IAlwgPattern pt0 = (IAlwgPattern)itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
+					IAlwgPattern pt0 = itAlwgPatternList.Proxy.CreatePattern( itPatternNameDlg.PatternName ) ;
 					itAlwgPatternList.Proxy.Add(pt0) ;
 
 					itAlwgPatternList.AssertListChange() ;
@@ -1945,8 +1934,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 										
 							for(int i=0; i<wavePatternGuiArray.Count; i++)
 							{
-								WavePatternGuiCell wpc = (WavePatternGuiCell)wavePatternGuiArray[ i ];
-								if ( wpes == wpc.Wpe ) 
+								if ( wpes == ((WavePatternGuiCell)wavePatternGuiArray[ i ]).Wpe ) 
 								{
 									itAlwgData.Proxy.PatternSequenceList[ i ][ this.columnNo ] = pt0 ;
 									break ;
@@ -1990,7 +1978,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		/// </summary>
 		public DialogResult ShowDialogWithInvariantCulture ()
 		{
-			CultureInfo orignal_culture = Thread.CurrentThread.CurrentCulture;
+			CultureInfo original_culture = Thread.CurrentThread.CurrentCulture;
 
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;	
 		
@@ -2001,7 +1989,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 			finally
 			{	
-				Thread.CurrentThread.CurrentCulture = orignal_culture;
+				Thread.CurrentThread.CurrentCulture = original_culture;
 			}
 		}
 
