@@ -663,9 +663,9 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
             int[] oldValues = new int[ clickedColumns.Count ];
             
             for ( int i=0,iEnd=clickedColumns.Count;i<iEnd;i++) {
-                int row = (int)clickedColumns[i];
-                columns[i] = row;
-                oldValues[i] = repeatCounts[row];
+                int column = (int)clickedColumns[i];
+                columns[i] = column;
+                oldValues[i] = repeatCounts[column];
             }
 
             RepeatCountProxy proxy = new RepeatCountProxy(repeatCounts, columns );
@@ -681,9 +681,9 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
                     dataModified( this, EventArgs.Empty );
                 } else {
                     for ( int i=0,iEnd=columns.Length;i<iEnd;i++) {
-                        int row = columns[i];
+                        int column = columns[i];
                         int value = oldValues[i];
-                        repeatCounts[row] = value;
+                        repeatCounts[column] = value;
                     }
                 }
             }
