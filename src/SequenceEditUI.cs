@@ -424,7 +424,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
             // Channel Panel
             for ( int i = 0, iEnd = sequences.Count; i < iEnd; i ++ ) {
                 IAlwgPatternSequence sequence = sequences[i];
-                this.channelsPanel.Add( ((IDescriptor)sequence.Channel).Name );
+                this.channelsPanel.Add( sequence.Channel.Name );
             }
 			
             NumberOfColumns = sequences.SequenceLength;
@@ -437,8 +437,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
         }
 				
         private int GetPatternIndex(string patternName) {
-            int index = alwg.Proxy.PatternList.IndexOf(patternName)+1;
-            return index;
+            return alwg.Proxy.PatternList.IndexOf(patternName)+1;
         }
 		
         #endregion
@@ -681,9 +680,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor {
                     dataModified( this, EventArgs.Empty );
                 } else {
                     for ( int i=0,iEnd=columns.Length;i<iEnd;i++) {
-                        int column = columns[i];
-                        int value = oldValues[i];
-                        repeatCounts[column] = value;
+                        repeatCounts[columns[i]] = oldValues[i];
                     }
                 }
             }
