@@ -297,15 +297,15 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				while(true)
 				{ // infinite loop
 
-					String postfix;
+					String prefix;
 					if(0==label)
-						postfix = "";				// 1st-time candidate is "copied pattern name".
+						prefix = "";				// 1st-time candidate is "copied pattern name".
 					else if(1==label) 
-						postfix = "Copy - ";		// 2nd-time candidate is "Copy - copied pattern name".
+						prefix = "Copy - ";		// 2nd-time candidate is "Copy - copied pattern name".
 					else
-						postfix = "Copy (" + label + ") - ";
+						prefix = "Copy (" + label + ") - ";
 
-					String patname = postfix + cp.Name;		// new candidate
+					String patname = prefix + cp.Name;		// new candidate
 					if(!IsPatternNameContained(patname)) 
 					{   // When the candidate is valid. (Doesn't exist in the current pattern list.)
 						using(IAlwgPatternProxy p = new IAlwgPatternProxy((IAlwgPattern)((System.ICloneable)cp).Clone()))
