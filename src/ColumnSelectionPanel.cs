@@ -194,8 +194,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			focused = false;
 
 			if(parentUI.AlwgData != null){
-				RepeatCountProxy proxy = new RepeatCountProxy(parentUI.AlwgData.Proxy.PatternSequenceList.RepetitionList);
-				this.repeatCountTextField.Proxy = proxy;
+				this.repeatCountTextField.Proxy = new RepeatCountProxy(parentUI.AlwgData.Proxy.PatternSequenceList.RepetitionList);
 			}
 			
 			this.parentUI			= parentUI;
