@@ -702,7 +702,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             IDataObject ret = Clipboard.GetDataObject();
             if (ret.GetDataPresent(DataFormats.Text))
             {
-                ArrayList p = new ArrayList();
+                ArrayList pivots = new ArrayList();
                 cliptext = (string)ret.GetData(DataFormats.Text);
                 String[] clipdata = cliptext.Split('\n');
 
@@ -728,22 +728,22 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                                 bool flag = true;
                                 if (data.Length == 3)
                                 {
-                                    double bFlag = double.Parse(data[2]);
-                                    if (bFlag == 0) flag = false;
+                                    double switchValue = double.Parse(data[2]);
+                                    if (switchValue == 0) flag = false;
                                 }
-                                if (p.Count == 0 && time != 0)
+                                if (pivots.Count == 0 && time != 0)
                                 {
                                     throw new ExceptionTimeLimitError(resources.GetString("TimeValueNotZero.NlsMessage"));
                                 }
-                                if (p.Count != 0)
+                                if (pivots.Count != 0)
                                 {
-                                    if (time <= ((Pivot)p[p.Count - 1]).Time.T ||
-                                        (time - ((Pivot)p[p.Count - 1]).Time.T > 0.67108863))
+                                    if (time <= ((Pivot)pivots[pivots.Count - 1]).Time.T ||
+                                        (time - ((Pivot)pivots[pivots.Count - 1]).Time.T > 0.67108863))
                                     {
                                         throw new ExceptionTimeLimitError(resources.GetString("TimeValueInvalid.NlsMessage"));
                                     }                                                    
                                 }
-                                p.Add(new Pivot(new Voltage(level), new Time(time), flag));
+                                pivots.Add(new Pivot(new Voltage(level), new Time(time), flag));
 
                             }
                             catch (ExceptionTimeLimitError ex)
@@ -779,7 +779,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 {
                     pivotDG.CurrentCellChanged += new EventHandler(pivotDG_CurrentCellChanged);
                 }
-                wavePattern.addPivots(p);
+                wavePattern.addPivots(pivots);
                 pivotDG.ResumeLayout();
                 this.ResumeLayout();
                 this.Cursor = prev;
