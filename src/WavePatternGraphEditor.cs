@@ -589,8 +589,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 				}
 				if (offIndex != -1 && onIndex != -1) {
 					int x1,x2;
-					Point p = scale.pivotToPoint(wavePattern[offIndex]);
-					x1 = p.X;
+					x1 = scale.pivotToPoint(wavePattern[offIndex]).X;
 					x2 = scale.pivotToPoint(wavePattern[onIndex]).X;
 					offIndex = -1;
 					onIndex = -1;
