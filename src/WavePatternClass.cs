@@ -212,7 +212,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             }
             else
             {
-                if (((Time)(this[index + 1].Time) - (Time)(this[index - 1].Time)) > this.ALWG_MAX_DELTA_TIME)
+                if ((this[index + 1].Time - this[index - 1].Time) > this.ALWG_MAX_DELTA_TIME)
                 {
                     if (pivotDeleteDisable != null)
                         pivotDeleteDisable();
@@ -592,7 +592,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         }
         private bool withInMaxVoltage(Voltage p)
         {
-            if ((Voltage)ALWG_HVSPGU_MAX_VOLTAGE < Voltage.Abs(p)) return false;
+            if (ALWG_HVSPGU_MAX_VOLTAGE < Voltage.Abs(p)) return false;
             return true;
         }
         private bool withInMaxDeltaT(int index, Time p)
