@@ -155,8 +155,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 if( index < Count )
                 {
-                    Time delta_time = index == 0 ? this[0].Time : new Time( this[index].Time.T - this[index-1].Time.T );
-                    return delta_time;
+                    return index == 0 ? this[0].Time : new Time( this[index].Time.T - this[index-1].Time.T );
                 }
                 throw new Exception("Out of index: public Time deltaT( int index )");
             }
@@ -174,8 +173,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 if( index < Count )
                 {
-                    Voltage delta_level = index == 0 ? this[0].Level : new Voltage( this[index].Level.L - this[index-1].Level.L );
-                    return delta_level;
+                    return index == 0 ? this[0].Level : new Voltage( this[index].Level.L - this[index-1].Level.L );
                 }
                 throw new Exception("Out of index: public Time deltaT( int index )");
             }
