@@ -424,10 +424,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 return new Time(WavePatternClass.MAX_DELTA_TIME);
             }
         }
-        public bool checkDeltaT(int index, Time p)
+        public bool checkDeltaT(int index, Time t)
         {
             if ( index == 0 ) return true;
-            if ( (p - this[index-1].Time) > ALWG_MAX_DELTA_TIME )
+            if ( (t - this[index-1].Time) > ALWG_MAX_DELTA_TIME )
                 return false;
             return true;
         }
@@ -588,25 +588,25 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             if (wavePatternPivotsNumChanged != null)
                 wavePatternPivotsNumChanged(this, count);
         }
-        private bool withInMaxVoltage(Voltage p)
+        private bool withInMaxVoltage(Voltage l)
         {
-            if (ALWG_HVSPGU_MAX_VOLTAGE < Voltage.Abs(p)) return false;
+            if (ALWG_HVSPGU_MAX_VOLTAGE < Voltage.Abs(l)) return false;
             return true;
         }
-        private bool withInMaxDeltaT(int index, Time p)
+        private bool withInMaxDeltaT(int index, Time t)
         {
-            return checkDeltaT(index, p);
+            return checkDeltaT(index, t);
         }
-        private bool greaterOrEqualToLeftTimeResln(int index, Time p)
+        private bool greaterOrEqualToLeftTimeResln(int index, Time t)
         {
             if (index == 0) return true;
-            if ((p - this[index - 1].Time) >= Time.TIME_RESOLUTION)
+            if ((t - this[index - 1].Time) >= Time.TIME_RESOLUTION)
                 return true;
             return false;
         }
-        private bool smallerOrEqualToRightTimeResln(int index, Time p)
+        private bool smallerOrEqualToRightTimeResln(int index, Time t)
         {
-            if ((this[index + 1].Time - p.T) >= Time.TIME_RESOLUTION)
+            if ((this[index + 1].Time - t.T) >= Time.TIME_RESOLUTION)
                 return true;
             return false;
         }
