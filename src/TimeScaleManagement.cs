@@ -140,10 +140,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         }
         private void setAutoTimeScale()
         {
-            Time maxTime = (Time)((WavePatternClass)this.wavePatterns[0]).getMaxTime();
+            Time maxTime = ((WavePatternClass)this.wavePatterns[0]).getMaxTime();
             for (int i = 1; i < wavePatterns.Count; i++)
             {
-                Time max = (Time)((WavePatternClass)this.wavePatterns[i]).getMaxTime();
+                Time max = ((WavePatternClass)this.wavePatterns[i]).getMaxTime();
                 if (maxTime < max)
                     maxTime = max;
             }
