@@ -473,14 +473,14 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
         public void recomputeLevelTicks()
         {
             int   maj;
-            double min, majOrig, majDelta, minOrig;
-            computeLevelTicks(levelMin.L, levelMax.L, out       maj, out      min, out      majOrig, out      majDelta, out      minOrig);
+            double minor, majOrig, majDelta, minOrig;
+            computeLevelTicks(levelMin.L, levelMax.L, out       maj, out      minor, out      majOrig, out      majDelta, out      minOrig);
             majorLevelInterval       = maj;
             majorLevelOrig           = majOrig;
             majorLevelDelta          = majDelta;
-            minorLevelTick           = (float)((min/(levelMax.L - levelMin.L))*graphicPanel.Height);
+            minorLevelTick           = (float)((minor/(levelMax.L - levelMin.L))*graphicPanel.Height);
             minorLevelTickOffset     = levelToY(new Voltage(minOrig));
-            majorLevelIntervalOffset = (int)Ceiling( majOrig / min);
+            majorLevelIntervalOffset = (int)Ceiling( majOrig / minor);
         }
         public int levelToY(Voltage voltage)
         {
