@@ -64,10 +64,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 			{
 				WavePatternClass wp = this[0].Wp;
 
-				for( int pinno = 0; pinno < wp.Count; pinno++ )
+				for( int pointNo = 0; pointNo < wp.Count; pointNo++ )
 				{
 
-					refPointNoComboBox.Items.Add( pinno );
+					refPointNoComboBox.Items.Add( pointNo );
 				}
 
 				refPointNoComboBox.SelectedIndex = 0;
@@ -358,10 +358,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 		{
 			WavePatternGuiCell wpg = getReferenceWavePatternGuiCell();
 
-			int tmp = refPointNoComboBox.SelectedIndex;
+			int point = refPointNoComboBox.SelectedIndex;
 			if( referencePointChanged != null)
 			{
-				this.referencePointChanged(wavePatternInfoArray.IndexOf(wpg), tmp );
+				this.referencePointChanged(wavePatternInfoArray.IndexOf(wpg), point );
 			}
             
 			refreshDeltaTextBox();
