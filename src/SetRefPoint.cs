@@ -303,9 +303,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
 
 		private Pivot getReferencePivot()
 		{
-			WavePatternClass wp = getReferenceWavePatternGuiCell().Wp;
-
-			return wp[ refPointNoComboBox.SelectedIndex ];
+			return getReferenceWavePatternGuiCell().Wp[ refPointNoComboBox.SelectedIndex ];
 
 		}
 
