@@ -58,13 +58,13 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             //Property values are restored here.
             for (int i = 0; i < selectedChannels.Count; i++)
             {
-                PortAddress tmp = (PortAddress)selectedChannels[i];
-                selectedListBox.Items.Add(tmp.Name);
+                PortAddress port = (PortAddress)selectedChannels[i];
+                selectedListBox.Items.Add(port.Name);
             }
             for (int i = 0; i < candidateChannels.Count; i++)
             {
-                PortAddress tmp = (PortAddress)candidateChannels[i];
-                candidateListBox.Items.Add(tmp.Name);
+                PortAddress port = (PortAddress)candidateChannels[i];
+                candidateListBox.Items.Add(port.Name);
             }
             selectedChannelList = selectedChannels;
             candidateChannelList = candidateChannels;
