@@ -155,8 +155,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 if( index < Count )
                 {
-                    Time delta_time = index == 0 ? this[0].Time : new Time( this[index].Time.T - this[index-1].Time.T );
-                    return delta_time;
+                    return index == 0 ? this[0].Time : new Time( this[index].Time.T - this[index-1].Time.T );
                 }
                 throw new Exception("Out of index: public Time deltaT( int index )");
             }
@@ -174,8 +173,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             {
                 if( index < Count )
                 {
-                    Voltage delta_level = index == 0 ? this[0].Level : new Voltage( this[index].Level.L - this[index-1].Level.L );
-                    return delta_level;
+                    return index == 0 ? this[0].Level : new Voltage( this[index].Level.L - this[index-1].Level.L );
                 }
                 throw new Exception("Out of index: public Time deltaT( int index )");
             }
@@ -212,7 +210,7 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             }
             else
             {
-                if (((Time)(this[index + 1].Time) - (Time)(this[index - 1].Time)) > this.ALWG_MAX_DELTA_TIME)
+                if ((this[index + 1].Time - this[index - 1].Time) > this.ALWG_MAX_DELTA_TIME)
                 {
                     if (pivotDeleteDisable != null)
                         pivotDeleteDisable();
@@ -426,10 +424,10 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
                 return new Time(WavePatternClass.MAX_DELTA_TIME);
             }
         }
-        public bool checkDeltaT(int index, Time p)
+        public bool checkDeltaT(int index, Time t)
         {
             if ( index == 0 ) return true;
-            if ( (p - this[index-1].Time) > ALWG_MAX_DELTA_TIME )
+            if ( (t - this[index-1].Time) > ALWG_MAX_DELTA_TIME )
                 return false;
             return true;
         }
@@ -590,25 +588,25 @@ namespace Agilent.B1500.Test.Operation.PrimitiveTest.AlwgEditor
             if (wavePatternPivotsNumChanged != null)
                 wavePatternPivotsNumChanged(this, count);
         }
-        private bool withInMaxVoltage(Voltage p)
+        private bool withInMaxVoltage(Voltage l)
         {
-            if ((Voltage)ALWG_HVSPGU_MAX_VOLTAGE < Voltage.Abs(p)) return false;
+            if (ALWG_HVSPGU_MAX_VOLTAGE < Voltage.Abs(l)) return false;
             return true;
         }
-        private bool withInMaxDeltaT(int index, Time p)
+        private bool withInMaxDeltaT(int index, Time t)
         {
-            return checkDeltaT(index, p);
+            return checkDeltaT(index, t);
         }
-        private bool greaterOrEqualToLeftTimeResln(int index, Time p)
+        private bool greaterOrEqualToLeftTimeResln(int index, Time t)
         {
             if (index == 0) return true;
-            if ((p - this[index - 1].Time) >= Time.TIME_RESOLUTION)
+            if ((t - this[index - 1].Time) >= Time.TIME_RESOLUTION)
                 return true;
             return false;
         }
-        private bool smallerOrEqualToRightTimeResln(int index, Time p)
+        private bool smallerOrEqualToRightTimeResln(int index, Time t)
         {
-            if ((this[index + 1].Time - p.T) >= Time.TIME_RESOLUTION)
+            if ((this[index + 1].Time - t.T) >= Time.TIME_RESOLUTION)
                 return true;
             return false;
         }
